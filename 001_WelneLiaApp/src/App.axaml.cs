@@ -1,0 +1,72 @@
+using System;
+using Avalonia;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Markup.Xaml;
+using Microsoft.Extensions.DependencyInjection;
+using WelneLia.App.ViewModels;
+using WelneLia.Core.Configuration;
+using WelneLia.Core.Data;
+using WelneLia.Core.Services;
+using WelneLia.Platform.Abstractions;
+using WelneLia.Platform.Linux;
+
+namespace WelneLia.App;
+
+public class App : Application
+{
+    /// <summary>Root service provider.</summary>
+    public static IServiceProvider? Services { get; internal set; }
+
+    public override void Initialize()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
+    public override void OnFrameworkInitializationCompleted()
+    {
+        if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
+        {
+            // Services must be assigned before Avalonia finishes initializing, otherwise resolving
+            // the view model fails.
+            var vm = Services!.GetRequiredService<MainViewModel>();
+            desktop.MainWindow = new MainWindow { DataContext = vm };
+        }
+
+        base.OnFrameworkInitializationCompleted();
+    }
+
+    internal static void ConfigureServices(IServiceCollection services) => AppServiceCollectionExtensions.AddWelneLiaApp(services);
+
+    internal static async System.Threading.Tasks.Task StartBackgroundServicesAsync(IServiceProvider services)
+    {
+        var settingsStore = services.GetRequiredService<SettingsStore>();
+        // Runs before any AppSettings value below is read.
+        settingsStore.Load();
+
+        var monitoring = services.GetRequiredService<MonitoringService>();
+        var ui = services.GetRequiredService<AppSettings>();
+        // The enabled flag is set before StartAsync, not after it.
+        monitoring.SetMonitoringEnabled(ui.MonitoringEnabled);
+        // ConfigureAwait(false) means the remaining steps may run off the UI thread.
+        await monitoring.StartAsync().ConfigureAwait(false);
+
+        var apiStore = services.GetRequiredService<LocalApiSettingsStore>();
+        var ui2 = services.GetRequiredService<AppSettings>();
+        var api = apiStore.Load();
+        // A port of zero or less keeps the stored API port; a positive one overrides it.
+        if (ui2.LocalApiPort > 0)
+            api.Port = ui2.LocalApiPort;
+        // The merged settings are written back before the API service starts.
+        apiStore.Save(api);
+        services.GetRequiredService<LocalSensorApiService>().Start();
+
+        // Apply Aktivhalter from persisted settings
+        var lk = services.GetRequiredService<WelneLia.Platform.Linux.LinuxKeepAwakeService>();
+        lk.Apply(ui2.AktivhalterEnabled, ui2.AktivhalterPreventLock);
+
+        services.GetRequiredService<LicenseService>().InitializeFromDatabase(services.GetRequiredService<DatabaseService>());
+
+        services.GetRequiredService<FavoriteSensorsStore>().Load();
+        services.GetRequiredService<PausedSensorsStore>().Load();
+    }
+}
