@@ -1,0 +1,17 @@
+using Microsoft.Extensions.DependencyInjection;
+using WelneLia.Platform.Abstractions;
+
+namespace WelneLia.Platform.Linux;
+
+public static class LinuxPlatformServiceCollectionExtensions
+{
+    public static IServiceCollection AddWelneLiaLinuxPlatform(this IServiceCollection services)
+    {
+        services.AddSingleton<ISensorProvider, LinuxSensorProvider>();
+        services.AddSingleton<ISystemInfoProvider, LinuxSystemInfoProvider>();
+        services.AddSingleton<IStorageProvider, LinuxStorageProvider>();
+        services.AddSingleton<IProcessProvider, LinuxProcessProvider>();
+        services.AddSingleton<LinuxKeepAwakeService>();
+        return services;
+    }
+}
