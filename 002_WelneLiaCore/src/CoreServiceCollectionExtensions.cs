@@ -25,6 +25,7 @@ public static class CoreServiceCollectionExtensions
         services.AddSingleton<PausedSensorsStore>();
         services.AddSingleton<LicenseService>();
         services.AddSingleton<SystemReportService>();
+        services.AddSingleton<LocalSensorApiService>();
         return services;
     }
 }
