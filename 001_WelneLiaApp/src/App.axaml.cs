@@ -20,6 +20,7 @@ public class App : Application
     public override void Initialize()
     {
         AvaloniaXamlLoader.Load(this);
+        CompiledAvaloniaXaml.CompiledThemes.Register(this);
     }
 
     public override void OnFrameworkInitializationCompleted()

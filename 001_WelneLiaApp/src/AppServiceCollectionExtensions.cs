@@ -21,7 +21,7 @@ public static class AppServiceCollectionExtensions
         services.AddTransient<TaskManagerDiskPerformanceViewModel>();
         services.AddTransient<TaskManagerGpuPerformanceViewModel>();
         services.AddTransient<TaskManagerNetworkPerformanceViewModel>();
-        services.AddTransient<TaskManagerPerformanceShellViewModel>();
+        services.AddTransient<TaskManagerPerformanceViewModel>();
 
         // Everything from here on is a singleton, shared for the life of the container, so state
         // such as selections or filters survives leaving and returning to a screen.
@@ -30,19 +30,11 @@ public static class AppServiceCollectionExtensions
         services.AddSingleton<GameOverlayService>();
         services.AddSingleton<ProcessOverlayRuleService>();
         services.AddSingleton<OverlayViewModel>();
-        services.AddSingleton<TaskManagerProcessesViewModel>();
-        services.AddSingleton<TaskManagerStartupViewModel>();
-        services.AddSingleton<TaskManagerServicesViewModel>();
-        services.AddSingleton<TaskManagerNetworkViewModel>();
         services.AddSingleton<DashboardSensorsViewModel>();
         services.AddSingleton<MainViewModel>();
         services.AddSingleton<SensorsViewModel>();
-        services.AddSingleton<AlertsViewModel>();
-        services.AddSingleton<ProgramsViewModel>();
         services.AddSingleton<HistoryViewModel>();
-        services.AddSingleton<SnmpViewModel>();
         services.AddSingleton<ToolsViewModel>();
-        services.AddSingleton<TaskManagerViewModel>();
         services.AddSingleton<SettingsViewModel>();
         return services;
     }

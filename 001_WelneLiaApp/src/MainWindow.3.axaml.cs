@@ -8,7 +8,7 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using WelneLia.App.Controls;
-using WelneLia.Core.Contracts;
+using WelneLia.App.ViewModels;
 using WelneLia.Core.Services;
 using WelneLia.Platform.Abstractions;
 
@@ -17,7 +17,7 @@ namespace WelneLia.App;
 public partial class MainWindow : Window
 {
     private IDataTemplate CreateSensorTileTemplate() =>
-        new FuncDataTemplate<DashboardSensorSummary>((_, _) => BuildSensorTile());
+        new FuncDataTemplate<SensorItemViewModel>((_, _) => BuildSensorTile());
 
     /// <summary>
     /// Tile items get a sensor summary as their DataContext, so window-level commands and headers
@@ -95,6 +95,7 @@ public partial class MainWindow : Window
             Minimum = 0,
             Maximum = 100,
             Height = 4,
+            MinWidth = 0,
             Margin = new Thickness(0, 0, 0, 2),
             [!RangeBase.ValueProperty] = new Binding("LoadPercent", BindingMode.OneWay),
             [!Visual.IsVisibleProperty] = new Binding("HasLoad")
@@ -136,20 +137,5 @@ public partial class MainWindow : Window
         };
 
         return tile;
-    }
-
-    private void SensorTile_DoubleTapped(object? sender, TappedEventArgs e)
-    {
-        // Ignores taps when the Tag binding has not yet produced a sensor summary.
-        if (sender is not Border border || border.Tag is not DashboardSensorSummary sensor)
-            return;
-
-        if (DataContext is not MainWindowViewModel viewModel)
-            return;
-
-        viewModel.TogglePinSensorDashboardCommand.Execute(sensor);
-        // Marks the event handled so a double-tap on a tile is not processed again by parent
-        // controls.
-        e.Handled = true;
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Styling;
 using Microsoft.Extensions.DependencyInjection;
 using WelneLia.App.Services;
 using WelneLia.App.ViewModels;
@@ -13,9 +15,20 @@ public partial class MainWindow : Window
     public MainWindow()
     {
         InitializeComponent();
+        // Each group's tile list takes its wrapping panel and tile from code.
+        Styles.Add(new Style(x => x.OfType<ItemsControl>().Class("sensorTiles"))
+        {
+            Setters =
+            {
+                new Setter(ItemsControl.ItemsPanelProperty, CreateWrapItemsPanel()),
+                new Setter(ItemsControl.ItemTemplateProperty, CreateSensorTileTemplate()),
+            }
+        });
         // Setup waits for Opened so the window is live when services attach.
         Opened += OnOpened;
     }
+
+    private void Help_Click(object? sender, RoutedEventArgs e) => HelpService.Show(this);
 
     private async void SensorTile_DoubleTapped(object? sender, TappedEventArgs e)
     {
@@ -23,6 +36,8 @@ public partial class MainWindow : Window
         if (DataContext is not MainViewModel vm) return;
         if (sender is Control c && c.Tag is SensorItemViewModel sensor)
         {
+            // Handled here, so a double-tap on a tile does not reach the controls around it.
+            e.Handled = true;
             await vm.OpenSensorHistoryCommand.ExecuteAsync(sensor);
         }
     }
@@ -39,6 +54,7 @@ public partial class MainWindow : Window
 
         if (DataContext is MainViewModel mainVm)
         {
+            mainVm.Owner = this;
             var settings = App.Services.GetRequiredService<AppSettings>();
 
             var tray = App.Services.GetRequiredService<TrayService>();

@@ -2,13 +2,8 @@ using System.Text.Json;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Microsoft.Extensions.DependencyInjection;
-using WelneLia.Core.Authentication;
-using WelneLia.App.Dialogs;
 using WelneLia.Platform.Abstractions;
 using WelneLia.SqlAdmin;
-using WelneLia.UI;
-using WelneLia.UI.Charts;
-using WelneLia.UI.ViewModels;
 using Avalonia.Controls.Templates;
 
 namespace WelneLia.App;

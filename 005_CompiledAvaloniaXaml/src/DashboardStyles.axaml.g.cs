@@ -10,6 +10,8 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 
+namespace CompiledAvaloniaXaml;
+
 public partial class CompiledThemes
 {
     public static void PopulateStyles(IServiceProvider serviceProvider, Styles styles)

@@ -13,6 +13,8 @@ using Avalonia.Media;
 using Avalonia.Media.Transformation;
 using Avalonia.Styling;
 
+namespace CompiledAvaloniaXaml;
+
 [EditorBrowsable(EditorBrowsableState.Never)]
 public partial class CompiledThemes
 {

@@ -12,7 +12,7 @@ public class LocalizationTests
         Assert.Equal("Speichern", LocalizationService.GetString("Common.Save"));
         Assert.Equal("Letzte Aktualisierung: 12:00", LocalizationService.FormatString("Sensors.LastUpdate", "12:00"));
         // The German table has no text of its own for this key, so the English one shows.
-        Assert.Equal("Real-time system monitoring", LocalizationService.GetString("Main.Subtitle"));
+        Assert.Equal("Polling interval", LocalizationService.GetString("Main.Interval.Label"));
         Assert.Equal("No.Such.Key", LocalizationService.GetString("No.Such.Key"));
 
         LocalizationService.Apply(AppLanguage.Spanish);

@@ -170,7 +170,7 @@ public sealed partial class DashboardSensorsViewModel : ObservableObject
     {
         // Counts come from the full list before search and filters, so the top cards always show
         // totals.
-        var all = _sensors.Sensors;
+        IEnumerable<SensorItemViewModel> all = _sensors.Sensors;
         UpdateCounts(all);
         UpdatePausedCount();
 

@@ -27,6 +27,7 @@ public sealed partial class SensorsViewModel : ObservableObject
     public ObservableCollection<SensorItemViewModel> Sensors { get; } = [];
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(LastUpdateLabel))]
     public partial string LastUpdate { get; set; } = "—";
     public string LastUpdateLabel => Loc.Format("Sensors.LastUpdate", LastUpdate);
 

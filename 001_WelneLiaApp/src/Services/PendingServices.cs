@@ -1,0 +1,9 @@
+namespace WelneLia.App.Services;
+
+public sealed class GameOverlayService
+{
+}
+
+public sealed class ProcessOverlayRuleService
+{
+}
