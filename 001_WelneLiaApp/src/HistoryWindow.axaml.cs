@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Data.Converters;
 using Avalonia.Interactivity;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Localization;
@@ -7,6 +8,16 @@ namespace WelneLia.App;
 
 public partial class HistoryWindow : Window
 {
+    /// <summary>
+    /// Puts the time into the footer's "Last updated: {0}" text.
+    /// </summary>
+    public static readonly IMultiValueConverter FooterFormat =
+        new FuncMultiValueConverter<string?, string>(parts =>
+        {
+            var texts = parts.ToList();
+            return string.Format(texts[0] ?? "{0}", texts[1]);
+        });
+
     public HistoryWindow(HistoryViewModel viewModel)
     {
         InitializeComponent();

@@ -634,6 +634,7 @@ internal static class StringTablesEnglish
         ["Main.Sensors.Monitoring.Menu.ToolTip"] = "Pause or resume monitoring for this sensor only",
         ["Main.Sensors.Monitoring.LicenseRequired.ToolTip"] = "Per-sensor monitoring pause – available with an activated license only",
         ["Main.Sensors.CopyIdentifier"] = "Copy sensor ID",
+        ["Main.Sensors.CopyValue"] = "Copy value",
         ["Main.Sensors.MuteAlerts"] = "Mute alerts",
         ["Main.Sensors.UnmuteAlerts"] = "Unmute alerts",
         ["Main.Sensors.EditThreshold"] = "Edit threshold for sensor…",

@@ -175,7 +175,7 @@ public sealed partial class HistoryViewModel : ObservableObject
         }
 
         var folder = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create),
             "WelneLia");
         Directory.CreateDirectory(folder);
 

@@ -1,8 +1,11 @@
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using WelneLia.App.Services;
 using WelneLia.Core.Configuration;
+using WelneLia.Core.Data;
 using WelneLia.Core.Localization;
+using WelneLia.Core.Models;
 using WelneLia.Core.Services;
 
 namespace WelneLia.App.ViewModels;
@@ -13,6 +16,11 @@ namespace WelneLia.App.ViewModels;
 public sealed partial class MainViewModel : ObservableObject
 {
     private readonly HistoryViewModel _history;
+    private readonly FavoriteSensorsStore _favorites;
+    private readonly PausedSensorsStore _pausedSensors;
+    private readonly AlertService _alerts;
+    private readonly DatabaseService _database;
+    private readonly ClipboardService _clipboard;
     private readonly AppSettings _settings;
     private readonly SettingsStore _settingsStore;
     private readonly MonitoringService _monitoring;
@@ -21,6 +29,11 @@ public sealed partial class MainViewModel : ObservableObject
         DashboardSensorsViewModel dashboard,
         SensorsViewModel sensors,
         HistoryViewModel history,
+        FavoriteSensorsStore favorites,
+        PausedSensorsStore pausedSensors,
+        AlertService alerts,
+        DatabaseService database,
+        ClipboardService clipboard,
         AppSettings settings,
         SettingsStore settingsStore,
         MonitoringService monitoring)
@@ -28,6 +41,11 @@ public sealed partial class MainViewModel : ObservableObject
         Dashboard = dashboard;
         Sensors = sensors;
         _history = history;
+        _favorites = favorites;
+        _pausedSensors = pausedSensors;
+        _alerts = alerts;
+        _database = database;
+        _clipboard = clipboard;
         _settings = settings;
         _settingsStore = settingsStore;
         _monitoring = monitoring;
@@ -36,6 +54,9 @@ public sealed partial class MainViewModel : ObservableObject
             OnPropertyChanged(nameof(Title));
             OnPropertyChanged(nameof(Subtitle));
             OnPropertyChanged(nameof(HelpLabel));
+            OnPropertyChanged(nameof(OpenSensorDetailsHeader));
+            OnPropertyChanged(nameof(CopySensorValueHeader));
+            OnPropertyChanged(nameof(ExportSensorHistoryHeader));
         };
     }
 
@@ -50,13 +71,78 @@ public sealed partial class MainViewModel : ObservableObject
     public string Title => Loc.Get("App.Title");
     public string Subtitle => Loc.Get("Main.Subtitle");
     public string HelpLabel => Loc.Get("Help.Title");
+    public string OpenSensorDetailsHeader => Loc.Get("Main.Sensors.EditThreshold");
+    public string CopySensorValueHeader => Loc.Get("Main.Sensors.CopyValue");
+    public string ExportSensorHistoryHeader => Loc.Get("History.Export");
 
     [RelayCommand]
     private Task OpenSensorHistory(SensorItemViewModel? sensor)
     {
-        if (sensor is not null)
-            _history.SelectSensorById(sensor.Id);
+        if (sensor is null)
+            return Task.CompletedTask;
+        _history.SelectSensorById(sensor.Id);
+        var window = new HistoryWindow(_history);
+        if (Owner is null)
+            window.Show();
+        else
+            window.Show(Owner);
         return Task.CompletedTask;
+    }
+
+    [RelayCommand]
+    private void TogglePinSensorDashboard(SensorItemViewModel? sensor)
+    {
+        if (sensor is not null)
+            _favorites.Toggle(sensor.Id);
+    }
+
+    [RelayCommand]
+    private void ToggleHideSensorDashboard(SensorItemViewModel? sensor)
+    {
+        if (sensor is not null)
+            _pausedSensors.Toggle(sensor.Id);
+    }
+
+    [RelayCommand]
+    private void ToggleSensorAlert(SensorItemViewModel? sensor)
+    {
+        if (sensor is null)
+            return;
+        _alerts.ToggleMuted(sensor.Id);
+        Sensors.SyncAlertFlags();
+    }
+
+    /// <summary>
+    /// Edits the sensor's threshold (its override, else its type's default); a saved edit becomes
+    /// the sensor's override and applies from the next reading on.
+    /// </summary>
+    [RelayCommand]
+    private async Task OpenSensorDetails(SensorItemViewModel? sensor)
+    {
+        if (sensor is null || Owner is null)
+            return;
+        var editor = new SensorThresholdEditViewModel(sensor.DisplayName,
+            _alerts.GetThreshold(sensor.Definition) ?? new SensorThreshold());
+        if (!await new ThresholdEditWindow(editor).ShowDialog<bool>(Owner))
+            return;
+        SensorThresholdOverrideStore.SetOverride(_database, sensor.Id, editor.ToModel());
+        _alerts.ApplySensorOverrides(SensorThresholdOverrideStore.Load(_database));
+    }
+
+    [RelayCommand]
+    private Task CopySensorValue(SensorItemViewModel? sensor) =>
+        sensor is null ? Task.CompletedTask : _clipboard.SetTextAsync(sensor.ValueText);
+
+    /// <summary>
+    /// Writes the sensor's history of the history view's range as the history view's CSV.
+    /// </summary>
+    [RelayCommand]
+    private void ExportSensorHistory(SensorItemViewModel? sensor)
+    {
+        if (sensor is null)
+            return;
+        _history.SelectSensorById(sensor.Id);
+        _history.ExportCsvCommand.Execute(null);
     }
 
     /// <summary>

@@ -121,7 +121,7 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public DatabaseService()
     {
-        var appData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        var appData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
         var dir = Path.Combine(appData, "WelneLia");
         Directory.CreateDirectory(dir);
         _dbPath = Path.Combine(dir, "welnelia.db");

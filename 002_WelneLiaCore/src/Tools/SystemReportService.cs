@@ -116,7 +116,7 @@ public sealed class SystemReportService
     public async Task<string> SaveReportAsync(string? directory = null, CancellationToken cancellationToken = default)
     {
         directory ??= Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "WelneLia",
             "reports");
         Directory.CreateDirectory(directory);
