@@ -30,6 +30,9 @@ public partial class MainWindow : Window
 
     private void Help_Click(object? sender, RoutedEventArgs e) => HelpService.Show(this);
 
+    private void Settings_Click(object? sender, RoutedEventArgs e) =>
+        new SettingsWindow(App.Services!.GetRequiredService<SettingsViewModel>()).Show(this);
+
     private async void SensorTile_DoubleTapped(object? sender, TappedEventArgs e)
     {
         // Double-taps before a MainViewModel is bound are ignored.

@@ -44,6 +44,8 @@ internal static class StringTablesFrench
             ["Main.Summary.Critical"] = "CRITIQUE",
             ["Main.Summary.Paused"] = "EN PAUSE",
             ["Main.StatusBar.SensorCount"] = "{0} capteurs",
+            ["Main.StatusBar.Settings"] = "Paramètres",
+            ["Main.Settings.Title"] = "Paramètres",
             ["Main.Settings.Section.Data.Lead"] = "Enregistrer les relevés des capteurs et choisir leur durée de conservation.",
             ["Main.Settings.Section.Background.Lead"] = "Comportement une fois réduit et au démarrage de Windows.",
             ["Main.Settings.Section.Overlay.Lead"] = "Afficher les valeurs en direct par-dessus les applications en cours.",

@@ -44,6 +44,8 @@ internal static class StringTablesGerman
             ["Main.Summary.Critical"] = "KRITISCH",
             ["Main.Summary.Paused"] = "PAUSIERT",
             ["Main.StatusBar.SensorCount"] = "{0} Sensoren",
+            ["Main.StatusBar.Settings"] = "Einstellungen",
+            ["Main.Settings.Title"] = "Einstellungen",
             ["Main.Settings.Section.Data.Lead"] = "Sensorwerte speichern und festlegen, wie lange sie aufbewahrt werden.",
             ["Main.Settings.Section.Background.Lead"] = "Verhalten beim Minimieren und beim Windows-Start.",
             ["Main.Settings.Section.Overlay.Lead"] = "Live-Werte über laufenden Anwendungen anzeigen.",

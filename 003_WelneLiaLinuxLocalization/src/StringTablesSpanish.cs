@@ -44,6 +44,8 @@ internal static class StringTablesSpanish
             ["Main.Summary.Critical"] = "CRÍTICO",
             ["Main.Summary.Paused"] = "EN PAUSA",
             ["Main.StatusBar.SensorCount"] = "{0} sensores",
+            ["Main.StatusBar.Settings"] = "Configuración",
+            ["Main.Settings.Title"] = "Configuración",
             ["Main.Settings.Section.Data.Lead"] = "Guardar las lecturas de los sensores y elegir cuánto tiempo se conservan.",
             ["Main.Settings.Section.Background.Lead"] = "Comportamiento al minimizar y al iniciar Windows.",
             ["Main.Settings.Section.Overlay.Lead"] = "Mostrar valores en vivo sobre las aplicaciones en ejecución.",

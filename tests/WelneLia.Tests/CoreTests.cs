@@ -134,23 +134,32 @@ public class CoreTests
     [Fact]
     public void Keep_awake_holds_an_inhibitor_only_while_enabled()
     {
-        var stubs = Path.Combine(RepositoryRoot(), "stubs");
-        Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+        UseStubsOnPath();
         using var host = new CoreHost();
         var keepAwake = host.Get<WelneLia.Platform.Linux.LinuxKeepAwakeService>();
-        // The held command waits for this process, so it is found by its argument.
-        bool Held() => Directory.EnumerateDirectories("/proc").Any(dir =>
-            File.Exists(Path.Combine(dir, "cmdline")) && TryRead(Path.Combine(dir, "cmdline")).Contains($"--pid={Environment.ProcessId}\0"));
 
         keepAwake.Apply(enabled: true, preventLock: true);
-        Assert.True(SpinWait.SpinUntil(Held, TimeSpan.FromSeconds(5)));
+        Assert.True(SpinWait.SpinUntil(InhibitorHeld, TimeSpan.FromSeconds(5)));
         keepAwake.Apply(enabled: false, preventLock: true);
-        Assert.True(SpinWait.SpinUntil(() => !Held(), TimeSpan.FromSeconds(5)));
+        Assert.True(SpinWait.SpinUntil(() => !InhibitorHeld(), TimeSpan.FromSeconds(5)));
     }
 
-    private static string TryRead(string path)
+    /// <summary>
+    /// The held command waits for this process, so it is found by that argument.
+    /// </summary>
+    internal static bool InhibitorHeld() => Directory.EnumerateDirectories("/proc").Any(dir =>
     {
-        try { return File.ReadAllText(path); } catch (IOException) { return string.Empty; }
+        try { return File.ReadAllText(Path.Combine(dir, "cmdline")).Contains($"--pid={Environment.ProcessId}\0"); }
+        catch (IOException) { return false; }
+        catch (UnauthorizedAccessException) { return false; }
+    });
+
+    internal static void UseStubsOnPath()
+    {
+        var stubs = Path.Combine(RepositoryRoot(), "stubs");
+        var path = Environment.GetEnvironmentVariable("PATH") ?? string.Empty;
+        if (!path.StartsWith(stubs + ":", StringComparison.Ordinal))
+            Environment.SetEnvironmentVariable("PATH", stubs + ":" + path);
     }
 
     internal static string RepositoryRoot()

@@ -54,6 +54,7 @@ public sealed partial class MainViewModel : ObservableObject
             OnPropertyChanged(nameof(Title));
             OnPropertyChanged(nameof(Subtitle));
             OnPropertyChanged(nameof(HelpLabel));
+            OnPropertyChanged(nameof(SettingsLabel));
             OnPropertyChanged(nameof(OpenSensorDetailsHeader));
             OnPropertyChanged(nameof(CopySensorValueHeader));
             OnPropertyChanged(nameof(ExportSensorHistoryHeader));
@@ -71,6 +72,7 @@ public sealed partial class MainViewModel : ObservableObject
     public string Title => Loc.Get("App.Title");
     public string Subtitle => Loc.Get("Main.Subtitle");
     public string HelpLabel => Loc.Get("Help.Title");
+    public string SettingsLabel => Loc.Get("Main.StatusBar.Settings");
     public string OpenSensorDetailsHeader => Loc.Get("Main.Sensors.EditThreshold");
     public string CopySensorValueHeader => Loc.Get("Main.Sensors.CopyValue");
     public string ExportSensorHistoryHeader => Loc.Get("History.Export");

@@ -1,4 +1,3 @@
-using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using WelneLia.App.Resources;
 using WelneLia.Core.Configuration;
@@ -64,6 +63,8 @@ public sealed partial class SettingsViewModel
 
         public static bool LocalApiEnabled => Get<LocalApiSettingsStore>().Load().Enabled;
 
+        public static int LocalApiPort => Get<LocalApiSettingsStore>().Load().Port;
+
         public static bool ProcessOverlayRuleEnabled
         {
             get => ProcessOverlayRuleStore.Load(Get<DatabaseService>()).Enabled;
@@ -90,8 +91,19 @@ public sealed partial class SettingsViewModel
         /// The automatic choice stores the system's language, which the next start applies.
         /// </summary>
         public static void SaveLanguageCode(string code) =>
-            Set(s => s.Language = code == Resource.AppLanguageAutomaticCode
-                ? CultureInfo.InstalledUICulture.TwoLetterISOLanguageName
-                : code);
+            Set(s => s.Language = code == Resource.AppLanguageAutomaticCode ? SystemLanguageCode() : code);
+
+        /// <summary>
+        /// The language of the system's locale (LC_ALL, else LC_MESSAGES, else LANG), such as "fr"
+        /// for fr_FR.UTF-8; the C locale is English.
+        /// </summary>
+        private static string SystemLanguageCode()
+        {
+            var locale = new[] { "LC_ALL", "LC_MESSAGES", "LANG" }
+                .Select(Environment.GetEnvironmentVariable)
+                .FirstOrDefault(value => !string.IsNullOrEmpty(value)) ?? "C";
+            var language = locale.Split('_', '.', '@')[0];
+            return language is "C" or "POSIX" ? "en" : language;
+        }
     }
 }

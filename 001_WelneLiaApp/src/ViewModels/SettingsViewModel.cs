@@ -17,6 +17,8 @@ public sealed partial class SettingsViewModel : ViewModelBase
 {
     public SettingsViewModel()
     {
+        // Every label is read from the string tables, so a new language re-reads them all.
+        WelneLia.Core.Localization.Loc.LanguageChanged += () => OnPropertyChanged(string.Empty);
         // Only the neutral part of the culture name is kept, so "de-AT" becomes "de" and can match
         // a pack code. An invariant culture gives an empty name, which simply finds no pack.
         var current = CultureInfo.CurrentUICulture.Name.Split('-')[0];
@@ -140,7 +142,7 @@ public sealed partial class SettingsViewModel : ViewModelBase
     {
         get
         {
-            var endpoint = "http://127.0.0.1:18745/api/v1";
+            var endpoint = $"http://127.0.0.1:{AppSettings.LocalApiPort}/api";
             return AppSettings.LocalApiEnabled
                 ? $"{Strings.LocalApiStatusEnabled}\n{endpoint}/health"
                 : Strings.LocalApiStatusDisabled;
