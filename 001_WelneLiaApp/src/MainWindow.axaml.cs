@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using WelneLia.App.Services;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Configuration;
+using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.App;
 
@@ -29,6 +30,14 @@ public partial class MainWindow : Window
     }
 
     private void Help_Click(object? sender, RoutedEventArgs e) => HelpService.Show(this);
+
+    /// <summary>
+    /// The view model of the open Task Manager performance window, while one is open.
+    /// </summary>
+    public static TaskManagerPerformanceViewModel? TaskManagerPerformanceModel { get; internal set; }
+
+    private void TaskManager_Click(object? sender, RoutedEventArgs e) =>
+        new TaskManagerPerformanceWindow(App.Services!.GetRequiredService<IPlatformActivityService>()).Show(this);
 
     private void Settings_Click(object? sender, RoutedEventArgs e) =>
         new SettingsWindow(App.Services!.GetRequiredService<SettingsViewModel>()).Show(this);

@@ -15,30 +15,11 @@ public partial class TaskManagerPerformanceWindow : Window
 {
     private TaskManagerPerformanceViewModel? addedDataContext;
 
-    public TaskManagerPerformanceWindow()
-    {
-        AvaloniaXamlLoader.Load(this);
-        Opened += OnOpened;
-        Closed += OnClosed;
-    }
-
     private void OnOpened(object? sender, EventArgs e)
     {
         // The shared model is assigned only once the window opens, so every path bound below
         // resolves against it; before that the bindings have no source.
         DataContext = MainWindow.TaskManagerPerformanceModel;
-    }
-
-    private void OnClosed(object? sender, EventArgs e)
-    {
-        if (addedDataContext is not null)
-        {
-            addedDataContext.PropertyChanged -= OnDataContextPropertyChanged;
-        }
-
-        // Clearing the DataContext here detaches this window's bindings from the shared model
-        // after close.
-        DataContext = null;
     }
 
     private void OnDataContextPropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -79,7 +60,7 @@ public partial class TaskManagerPerformanceWindow : Window
         var coresList = new ItemsControl
         {
             ItemsPanel = new FuncTemplate<Panel?>(() => new WrapPanel()),
-            ItemTemplate = new FuncDataTemplate<TaskManagerCpuCoreViewModel>((core, _) => BuildCpuCoreTile(core))
+            ItemTemplate = new FuncDataTemplate<TaskManagerCpuCoreViewModel>((core, _) => BuildPerformanceTile())
         };
         coresList.Bind(ItemsControl.ItemsSourceProperty, new Binding("CpuCores"));
         coresScroller.Content = coresList;

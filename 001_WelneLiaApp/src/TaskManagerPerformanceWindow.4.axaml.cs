@@ -8,12 +8,6 @@ namespace WelneLia.App;
 
 public partial class TaskManagerPerformanceWindow : Window
 {
-    public TaskManagerPerformanceWindow()
-    {
-        InitializeComponent();
-        InitializeHostingUi();
-    }
-
     /// <summary>
     /// Builds one resource card whose label, value and bar bind by name to the DataContext it
     /// inherits, so the same tile serves any item exposing Title, ValueText and UsagePercent.

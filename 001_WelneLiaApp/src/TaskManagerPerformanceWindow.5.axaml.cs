@@ -14,6 +14,7 @@ using WelneLia.App.Controls;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Services;
 using WelneLia.Platform.Abstractions;
+using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.App;
 
@@ -22,18 +23,16 @@ public partial class TaskManagerPerformanceWindow : Window
     public TaskManagerPerformanceWindow(IPlatformActivityService? activityService = null, IAppNavigationService? navigationService = null)
     {
         InitializeComponent();
+        InitializeHostingUi();
         // A navigation service is created here when none is passed in, so the view model always
-        // receives one; the activity service may stay null.
-        DataContext = new TaskManagerPerformanceViewModel(activityService, navigationService ?? new AppNavigationService(), Dispatcher.UIThread);
+        // receives one; the activity service may stay null. The main window keeps the model.
+        DataContext = MainWindow.TaskManagerPerformanceModel = new TaskManagerPerformanceViewModel(activityService, navigationService ?? new AppNavigationService(this), Dispatcher.UIThread);
         PointerPressed += OnPointerPressed;
         KeyDown += OnKeyDown;
-    }
-
-#pragma warning disable AVLN3001
-    private void InitializeComponent()
-#pragma warning restore AVLN3001
-    {
-        AvaloniaXamlLoader.Load(this);
+        Opened += OnOpened;
+        // Subscribing here means disposal runs however the window closes, not only through the
+        // close button.
+        Closed += OnClosed;
     }
 
     private void OnPointerPressed(object? sender, PointerPressedEventArgs e)
@@ -63,9 +62,9 @@ public partial class TaskManagerPerformanceWindow : Window
 
     private void OnKeyDown(object? sender, KeyEventArgs e)
     {
-        // Escape with any modifier held is ignored, and so is Escape while the first tab (index 0)
-        // or no tab (index -1) is selected.
-        if (e.Key != Key.Escape || e.KeyModifiers != KeyModifiers.None || ViewportTabs.SelectedIndex <= 0)
+        // Escape with any modifier held is ignored, and so is Escape while the first section (CPU,
+        // index 0) is selected.
+        if (e.Key != Key.Escape || e.KeyModifiers != KeyModifiers.None || (int)GetEffectiveViewModel().SelectedPage <= 0)
         {
             return;
         }

@@ -11,16 +11,6 @@ namespace WelneLia.App;
 
 public partial class TaskManagerPerformanceWindow : Window
 {
-    public TaskManagerPerformanceWindow()
-    {
-        InitializeComponent();
-    }
-
-    private void InitializeComponent()
-    {
-        AvaloniaXamlLoader.Load(this);
-    }
-
     /// <summary>
     /// Builds the section in code, so every binding path below is checked only at run time against
     /// the DataContext the returned control inherits.
@@ -78,7 +68,7 @@ public partial class TaskManagerPerformanceWindow : Window
         adapterList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Adapters"));
         // Only items of that view-model type match this template; the factory ignores its
         // arguments and builds a fresh control for each item.
-        adapterList.ItemTemplate = new FuncDataTemplate<TaskManagerPerformanceAdapterViewModel>((_, _) => BuildAdapterItem());
+        adapterList.ItemTemplate = new FuncDataTemplate<TaskManagerPerformanceAdapterViewModel>((_, _) => (Control)XamlClosure_5.Build_10(null));
         adapterScroller.Content = adapterList;
 
         return root;

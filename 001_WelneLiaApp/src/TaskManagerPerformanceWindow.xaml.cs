@@ -18,8 +18,6 @@ namespace WelneLia.App;
 /// </summary>
 public partial class TaskManagerPerformanceWindow : Window
 {
-    private void InitializeComponent() => AvaloniaXamlLoader.Load(this);
-
     /// <summary>
     /// Builds the detail pane in code as a vertical stack: utilization card, chart card, two-column
     /// field grid, summary metric. Every binding is by property name against the inherited

@@ -55,6 +55,7 @@ public sealed partial class MainViewModel : ObservableObject
             OnPropertyChanged(nameof(Subtitle));
             OnPropertyChanged(nameof(HelpLabel));
             OnPropertyChanged(nameof(SettingsLabel));
+            OnPropertyChanged(nameof(TaskManagerLabel));
             OnPropertyChanged(nameof(OpenSensorDetailsHeader));
             OnPropertyChanged(nameof(CopySensorValueHeader));
             OnPropertyChanged(nameof(ExportSensorHistoryHeader));
@@ -73,6 +74,7 @@ public sealed partial class MainViewModel : ObservableObject
     public string Subtitle => Loc.Get("Main.Subtitle");
     public string HelpLabel => Loc.Get("Help.Title");
     public string SettingsLabel => Loc.Get("Main.StatusBar.Settings");
+    public string TaskManagerLabel => Loc.Get("Main.Button.TaskManager");
     public string OpenSensorDetailsHeader => Loc.Get("Main.Sensors.EditThreshold");
     public string CopySensorValueHeader => Loc.Get("Main.Sensors.CopyValue");
     public string ExportSensorHistoryHeader => Loc.Get("History.Export");

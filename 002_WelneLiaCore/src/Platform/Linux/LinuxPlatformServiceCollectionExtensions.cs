@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using WelneLia.Platform.Abstractions;
+using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.Platform.Linux;
 
@@ -11,6 +12,7 @@ public static class LinuxPlatformServiceCollectionExtensions
         services.AddSingleton<ISystemInfoProvider, LinuxSystemInfoProvider>();
         services.AddSingleton<IStorageProvider, LinuxStorageProvider>();
         services.AddSingleton<IProcessProvider, LinuxProcessProvider>();
+        services.AddSingleton<IPlatformActivityService, LinuxPlatformActivityService>();
         services.AddSingleton<LinuxKeepAwakeService>();
         return services;
     }

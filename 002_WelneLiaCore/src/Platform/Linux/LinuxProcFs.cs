@@ -101,21 +101,6 @@ internal static class LinuxProcFs
     }
 
     /// <summary>
-    /// Bytes with a binary unit, for example 1536 gives "1.5 KB".
-    /// </summary>
-    public static string FormatBytes(double bytes)
-    {
-        string[] units = ["B", "KB", "MB", "GB", "TB"];
-        var unit = 0;
-        while (Math.Abs(bytes) >= 1024 && unit < units.Length - 1)
-        {
-            bytes /= 1024;
-            unit++;
-        }
-        return $"{bytes:0.#} {units[unit]}";
-    }
-
-    /// <summary>
     /// Block devices that are disks: loop, RAM and compressed-RAM devices are left out.
     /// </summary>
     public static IEnumerable<string> EnumerateDisks()

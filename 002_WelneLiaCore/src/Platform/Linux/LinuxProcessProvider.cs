@@ -1,6 +1,7 @@
 using System.Globalization;
 using WelneLia.Platform.Abstractions;
 using WelneLia.Platform.Abstractions.Models;
+using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.Platform.Linux;
 
@@ -32,7 +33,7 @@ public sealed class LinuxProcessProvider : IProcessProvider
             var commandLine = LinuxProcFs.ReadText(Path.Combine(dir, "cmdline"))?.Replace('\0', ' ').Trim();
             if (string.IsNullOrEmpty(commandLine))
                 commandLine = stat[(stat.IndexOf('(') + 1)..stat.LastIndexOf(')')];
-            processes.Add((new ProcessEntry(pid, commandLine, LinuxProcFs.FormatBytes(residentBytes), $"{cpu:0.0} %"), cpu));
+            processes.Add((new ProcessEntry(pid, commandLine, ByteText.Format(residentBytes), $"{cpu:0.0} %"), cpu));
         }
 
         return processes.OrderByDescending(p => p.Cpu).Take(count).Select(p => p.Entry).ToList();

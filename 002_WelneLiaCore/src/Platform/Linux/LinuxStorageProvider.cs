@@ -1,5 +1,6 @@
 using WelneLia.Platform.Abstractions;
 using WelneLia.Platform.Abstractions.Models;
+using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.Platform.Linux;
 
@@ -21,7 +22,7 @@ public sealed class LinuxStorageProvider : IStorageProvider
             drives.Add(new StorageDrive(
                 "/dev/" + disk,
                 string.IsNullOrEmpty(model) ? "—" : model,
-                LinuxProcFs.FormatBytes(sectors * 512.0),
+                ByteText.Format(sectors * 512.0),
                 "—"));
         }
         return drives;
