@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using WelneLia.App.Services;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Configuration;
+using WelneLia.Core.Data;
 using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.App;
@@ -38,6 +39,9 @@ public partial class MainWindow : Window
 
     private void TaskManager_Click(object? sender, RoutedEventArgs e) =>
         new TaskManagerPerformanceWindow(App.Services!.GetRequiredService<IPlatformActivityService>()).Show(this);
+
+    private void SqlAdmin_Click(object? sender, RoutedEventArgs e) =>
+        new Views.SqlAdminWindow(new SqlAdminViewModel(App.Services!.GetRequiredService<DatabaseService>())).Show(this);
 
     private void Settings_Click(object? sender, RoutedEventArgs e) =>
         new SettingsWindow(App.Services!.GetRequiredService<SettingsViewModel>()).Show(this);

@@ -56,6 +56,7 @@ public sealed partial class MainViewModel : ObservableObject
             OnPropertyChanged(nameof(HelpLabel));
             OnPropertyChanged(nameof(SettingsLabel));
             OnPropertyChanged(nameof(TaskManagerLabel));
+            OnPropertyChanged(nameof(SqlAdminLabel));
             OnPropertyChanged(nameof(OpenSensorDetailsHeader));
             OnPropertyChanged(nameof(CopySensorValueHeader));
             OnPropertyChanged(nameof(ExportSensorHistoryHeader));
@@ -75,6 +76,7 @@ public sealed partial class MainViewModel : ObservableObject
     public string HelpLabel => Loc.Get("Help.Title");
     public string SettingsLabel => Loc.Get("Main.StatusBar.Settings");
     public string TaskManagerLabel => Loc.Get("Main.Button.TaskManager");
+    public string SqlAdminLabel => Loc.Get("Main.Button.SqlAdmin");
     public string OpenSensorDetailsHeader => Loc.Get("Main.Sensors.EditThreshold");
     public string CopySensorValueHeader => Loc.Get("Main.Sensors.CopyValue");
     public string ExportSensorHistoryHeader => Loc.Get("History.Export");
