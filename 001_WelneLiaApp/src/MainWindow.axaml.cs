@@ -4,10 +4,12 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Styling;
 using Microsoft.Extensions.DependencyInjection;
+using WelneLia.App.Controls;
 using WelneLia.App.Services;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Configuration;
 using WelneLia.Core.Data;
+using WelneLia.Core.Localization;
 using WelneLia.Platform.Abstractions.Platform;
 
 namespace WelneLia.App;
@@ -36,6 +38,16 @@ public partial class MainWindow : Window
     /// The view model of the open Task Manager performance window, while one is open.
     /// </summary>
     public static TaskManagerPerformanceViewModel? TaskManagerPerformanceModel { get; internal set; }
+
+    private void Tools_Click(object? sender, RoutedEventArgs e) =>
+        new Window
+        {
+            Title = Loc.Get("Tools.Title"),
+            Width = 1100,
+            Height = 760,
+            Background = Background,
+            Content = new ToolsView { DataContext = App.Services!.GetRequiredService<ToolsViewModel>() },
+        }.Show(this);
 
     private void TaskManager_Click(object? sender, RoutedEventArgs e) =>
         new TaskManagerPerformanceWindow(App.Services!.GetRequiredService<IPlatformActivityService>()).Show(this);

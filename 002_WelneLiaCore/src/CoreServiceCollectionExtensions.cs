@@ -26,6 +26,10 @@ public static class CoreServiceCollectionExtensions
         services.AddSingleton<LicenseService>();
         services.AddSingleton<SystemReportService>();
         services.AddSingleton<LocalSensorApiService>();
+        services.AddSingleton<LinuxCpuInfoService>();
+        services.AddSingleton<LinuxGpuInfoService>();
+        services.AddSingleton<Gpu3dBenchmarkService>();
+        services.AddSingleton<ServerToolsService>();
         return services;
     }
 }

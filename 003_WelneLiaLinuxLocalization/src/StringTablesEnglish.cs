@@ -1510,6 +1510,8 @@ internal static class StringTablesEnglish
         ["Thresholds.Column.LowerIsWorse"] = "Lower is worse",
         ["Thresholds.Column.WarningHysteresis"] = "Warning hysteresis",
         ["Thresholds.Column.CriticalHysteresis"] = "Critical hysteresis",
+        ["Thresholds.Column.Cooldown"] = "Cooldown (s)",
+        ["Thresholds.Column.Duration"] = "Duration (s)",
         ["Thresholds.SensorOverride.Title"] = "{0} ({1})",
         ["Thresholds.Type.Temperature"] = "Temperature",
         ["Thresholds.Type.Load"] = "Load",

@@ -202,6 +202,30 @@ public class CoreTests
     }
 
     [Fact]
+    public void An_alert_rule_that_is_off_or_waits_for_its_duration_holds_the_alert_back()
+    {
+        using var host = new CoreHost();
+        var alerts = host.Get<AlertService>();
+        var hot = TestSensorSource.Sensor("hot", "°C");
+        var load = TestSensorSource.Sensor("load", "%");
+        var rules = AlertThresholdStore.CreateDefaults();
+        rules["Temperature"] = new AlertRule { Threshold = rules["Temperature"].Threshold, DurationSeconds = 60 };
+        rules["Load"] = new AlertRule { Threshold = rules["Load"].Threshold, Enabled = false };
+        alerts.ApplyTypeRules(rules);
+        var start = DateTime.UtcNow;
+        SensorReading At(SensorDefinition sensor, double value, int seconds) =>
+            new() { SensorId = sensor.Id, Value = value, TimestampUtc = start.AddSeconds(seconds) };
+
+        Assert.Equal(SensorSeverity.Critical, alerts.Evaluate(load, At(load, 99, 0)));
+        Assert.Equal(SensorSeverity.Critical, alerts.Evaluate(hot, At(hot, 99, 0)));
+        alerts.Evaluate(hot, At(hot, 99, 30));
+        Assert.Empty(host.Get<DatabaseService>().GetRecentAlerts(start.AddHours(-1)));
+
+        alerts.Evaluate(hot, At(hot, 99, 61));
+        Assert.Equal("hot", Assert.Single(host.Get<DatabaseService>().GetRecentAlerts(start.AddHours(-1))).SensorId);
+    }
+
+    [Fact]
     public void Hysteresis_holds_a_severity_until_the_value_clears_the_band()
     {
         var threshold = new SensorThreshold("Temperature", 80, 90) { WarningHysteresis = 2, CriticalHysteresis = 3 };

@@ -6,18 +6,12 @@ using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Threading;
 using Microsoft.Extensions.Logging;
-using WelneLia.Core.Alerting;
 using WelneLia.Core.Configuration;
 
 namespace WelneLia.App.Controls
 {
     public partial class ToolsView : UserControl
     {
-        public ToolsView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Plain bindings resolve against the row's own DataContext, one alert item per row.
         /// </summary>
@@ -37,11 +31,11 @@ namespace WelneLia.App.Controls
             grid.Children.Add(name);
 
             var warning = CreateRowTextBox(1, "WarningText");
-            warning.Bind(TextBox.PlaceholderTextProperty, CreateViewModelBinding("WarningPlaceholder"));
+            warning.Bind(TextBox.WatermarkProperty, CreateViewModelBinding("WarningPlaceholder"));
             grid.Children.Add(warning);
 
             var critical = CreateRowTextBox(2, "CriticalText");
-            critical.Bind(TextBox.PlaceholderTextProperty, CreateViewModelBinding("CriticalPlaceholder"));
+            critical.Bind(TextBox.WatermarkProperty, CreateViewModelBinding("CriticalPlaceholder"));
             grid.Children.Add(critical);
 
             var enabled = new CheckBox { VerticalAlignment = VerticalAlignment.Center };

@@ -9,11 +9,6 @@ namespace WelneLia.App.Controls;
 
 public partial class ToolsView : UserControl
 {
-    public ToolsView()
-    {
-        InitializeComponent();
-    }
-
     // Row with a fixed-width muted label and a wrapping value.
     internal static Grid BuildLabelValueRow(string labelPath, string valuePath, double labelWidth, double verticalMargin)
     {

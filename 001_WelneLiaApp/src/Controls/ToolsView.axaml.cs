@@ -1,6 +1,10 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
 using Avalonia.Input;
 using WelneLia.App.ViewModels;
+using WelneLia.Core.Tools;
 
 namespace WelneLia.App.Controls;
 
@@ -12,6 +16,36 @@ public partial class ToolsView : UserControl
     public ToolsView()
     {
         InitializeComponent();
+        // The lists take their rows from the builders of this view.
+        ThresholdList.ItemTemplate = new FuncDataTemplate<ThresholdRuleViewModel>((_, _) => BuildThresholdRow());
+        AlertHistoryList.ItemTemplate = new FuncDataTemplate<AlertHistoryRowViewModel>((_, _) => (Control)XamlClosure_2.Build_9(null!));
+        CpuInfoPanels.ItemTemplate = InfoPanelTemplate();
+        GpuInfoPanels.ItemTemplate = InfoPanelTemplate();
+        DnsList.ItemTemplate = new FuncDataTemplate<DnsResultRow>((_, _) => BuildShortInfoRow("Type", "Value"));
+    }
+
+    /// <summary>
+    /// One information panel: a card with a label and value row per entry.
+    /// </summary>
+    private static IDataTemplate InfoPanelTemplate() =>
+        new FuncDataTemplate<IReadOnlyDictionary<string, string>>((_, _) => new Border
+        {
+            Classes = { "contentCard" },
+            Margin = new Thickness(0, 0, 0, 8),
+            Child = new ItemsControl
+            {
+                [!ItemsControl.ItemsSourceProperty] = new Binding(),
+                ItemTemplate = new FuncDataTemplate<KeyValuePair<string, string>>((_, _) => BuildInfoRow("Key", "Value")),
+            },
+        });
+
+    private partial class XamlClosure_2
+    {
+        /// <summary>
+        /// The alert rows are built outside any markup, so their context has no outer provider.
+        /// </summary>
+        private static CompiledAvaloniaXaml.XamlIlContext.Context<ToolsView> CreateContext(IServiceProvider? serviceProvider) =>
+            new(serviceProvider);
     }
 
     /// <summary>

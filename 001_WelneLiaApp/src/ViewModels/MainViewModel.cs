@@ -57,6 +57,7 @@ public sealed partial class MainViewModel : ObservableObject
             OnPropertyChanged(nameof(SettingsLabel));
             OnPropertyChanged(nameof(TaskManagerLabel));
             OnPropertyChanged(nameof(SqlAdminLabel));
+            OnPropertyChanged(nameof(ToolsLabel));
             OnPropertyChanged(nameof(OpenSensorDetailsHeader));
             OnPropertyChanged(nameof(CopySensorValueHeader));
             OnPropertyChanged(nameof(ExportSensorHistoryHeader));
@@ -77,6 +78,7 @@ public sealed partial class MainViewModel : ObservableObject
     public string SettingsLabel => Loc.Get("Main.StatusBar.Settings");
     public string TaskManagerLabel => Loc.Get("Main.Button.TaskManager");
     public string SqlAdminLabel => Loc.Get("Main.Button.SqlAdmin");
+    public string ToolsLabel => Loc.Get("Main.Button.Tools");
     public string OpenSensorDetailsHeader => Loc.Get("Main.Sensors.EditThreshold");
     public string CopySensorValueHeader => Loc.Get("Main.Sensors.CopyValue");
     public string ExportSensorHistoryHeader => Loc.Get("History.Export");

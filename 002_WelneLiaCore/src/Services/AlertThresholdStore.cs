@@ -6,19 +6,19 @@ using WelneLia.Platform.Abstractions.Models;
 namespace WelneLia.Core.Services;
 
 /// <summary>
-/// Warn-/Kritisch-Schwellen je Sensortyp. Die Typen heißen wie die Thresholds.Type.*-Texte;
-/// gespeicherte Werte liegen – wie bei <see cref="SensorThresholdOverrideStore"/> – als eigens
-/// definierter JSON-Klartext unter einem eigenen, versionierten Schlüssel und ersetzen die
-/// Vorgabe ihres Typs.
+/// Alarmregeln je Sensortyp (Schwellen, an/aus, Abkühlzeit, Dauer). Die Typen heißen wie die
+/// Thresholds.Type.*-Texte; gespeicherte Regeln liegen – wie bei
+/// <see cref="SensorThresholdOverrideStore"/> – als eigens definierter JSON-Klartext unter einem
+/// eigenen, versionierten Schlüssel und ersetzen die Vorgabe ihres Typs.
 /// </summary>
 public static class AlertThresholdStore
 {
     public const string SettingKey = "AlertThresholds.v1";
 
     public static void LoadInto(AlertService alerts, DatabaseService database) =>
-        alerts.ApplyTypeThresholds(Load(database));
+        alerts.ApplyTypeRules(Load(database));
 
-    public static Dictionary<string, SensorThreshold> Load(DatabaseService database)
+    public static Dictionary<string, AlertRule> Load(DatabaseService database)
     {
         var result = CreateDefaults();
         var raw = database.GetSetting(SettingKey);
@@ -34,10 +34,16 @@ public static class AlertThresholdStore
                 // Only the known types are taken; an entry for an unknown type is ignored.
                 if (item.Type is not null && result.ContainsKey(item.Type))
                 {
-                    result[item.Type] = new SensorThreshold(item.Type, item.Warning, item.Critical, item.LowerIsWorse)
+                    result[item.Type] = new AlertRule
                     {
-                        WarningHysteresis = item.WarningHysteresis,
-                        CriticalHysteresis = item.CriticalHysteresis,
+                        Threshold = new SensorThreshold(item.Type, item.Warning, item.Critical, item.LowerIsWorse)
+                        {
+                            WarningHysteresis = item.WarningHysteresis,
+                            CriticalHysteresis = item.CriticalHysteresis,
+                        },
+                        Enabled = item.Enabled,
+                        CooldownSeconds = item.CooldownSeconds,
+                        DurationSeconds = item.DurationSeconds,
                     };
                 }
             }
@@ -50,18 +56,41 @@ public static class AlertThresholdStore
         return result;
     }
 
+    public static void Save(DatabaseService database, IEnumerable<KeyValuePair<string, AlertRule>> rules)
+    {
+        var items = rules.Select(pair => new ThresholdDto
+        {
+            Type = pair.Key,
+            Warning = pair.Value.Threshold.WarningValue,
+            Critical = pair.Value.Threshold.CriticalValue,
+            LowerIsWorse = pair.Value.Threshold.LowerIsWorse,
+            WarningHysteresis = pair.Value.Threshold.WarningHysteresis,
+            CriticalHysteresis = pair.Value.Threshold.CriticalHysteresis,
+            Enabled = pair.Value.Enabled,
+            CooldownSeconds = pair.Value.CooldownSeconds,
+            DurationSeconds = pair.Value.DurationSeconds,
+        }).ToArray();
+        database.SetSetting(SettingKey, JsonSerializer.Serialize(items));
+    }
+
     /// <summary>
     /// Die Vorgaben je Typ; bei Lüftern und Füllständen sind niedrige Werte schlecht.
     /// </summary>
-    public static Dictionary<string, SensorThreshold> CreateDefaults() => new(StringComparer.Ordinal)
+    public static Dictionary<string, AlertRule> CreateDefaults()
     {
-        ["Temperature"] = new("Temperature", 80, 95),
-        ["Load"] = new("Load", 85, 95),
-        ["Fan"] = new("Fan", 400, 200, lowerIsWorse: true),
-        ["Level"] = new("Level", 20, 10, lowerIsWorse: true),
-        ["Humidity"] = new("Humidity", 70, 85),
-        ["StorageWear"] = new("StorageWear", 80, 95),
-    };
+        static AlertRule Rule(string type, double warning, double critical, bool lowerIsWorse = false) =>
+            new() { Threshold = new SensorThreshold(type, warning, critical, lowerIsWorse) };
+
+        return new Dictionary<string, AlertRule>(StringComparer.Ordinal)
+        {
+            ["Temperature"] = Rule("Temperature", 80, 95),
+            ["Load"] = Rule("Load", 85, 95),
+            ["Fan"] = Rule("Fan", 400, 200, lowerIsWorse: true),
+            ["Level"] = Rule("Level", 20, 10, lowerIsWorse: true),
+            ["Humidity"] = Rule("Humidity", 70, 85),
+            ["StorageWear"] = Rule("StorageWear", 80, 95),
+        };
+    }
 
     /// <summary>
     /// The type whose thresholds apply to a sensor, by its unit; null for units without one.
@@ -74,7 +103,7 @@ public static class AlertThresholdStore
         _ => null,
     };
 
-    /// <summary>JSON-Form (<c>[{"Type":"Temperature","Warning":80,"Critical":95,...}]</c>).</summary>
+    /// <summary>JSON-Form (<c>[{"Type":"Temperature","Warning":80,"Critical":95,...,"Enabled":true,"CooldownSeconds":0,"DurationSeconds":0}]</c>).</summary>
     private sealed class ThresholdDto
     {
         public string? Type { get; set; }
@@ -83,5 +112,11 @@ public static class AlertThresholdStore
         public bool LowerIsWorse { get; set; }
         public double WarningHysteresis { get; set; }
         public double CriticalHysteresis { get; set; }
+        /// <summary>
+        /// Defaults to true so rules saved without this field still raise alerts.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
+        public int CooldownSeconds { get; set; }
+        public int DurationSeconds { get; set; }
     }
 }

@@ -5,6 +5,7 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media;
 using Avalonia.Styling;
+using WelneLia.App.ViewModels;
 
 namespace CompiledAvaloniaXaml;
 
@@ -81,6 +82,18 @@ public static class XamlIlHelpers
     /// </summary>
     public static IPropertyInfo l() =>
         new ClrPropertyInfo(nameof(Setter.Value), o => ((Setter)o).Value, (o, v) => ((Setter)o).Value = v, typeof(object));
+
+    // The four columns of an alert history row: time, severity, sensor and message.
+    public static IPropertyInfo bon() => AlertRowProperty(nameof(AlertHistoryRowViewModel.TimeText), row => row.TimeText);
+
+    public static IPropertyInfo boq() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SeverityText), row => row.SeverityText);
+
+    public static IPropertyInfo bot() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SensorName), row => row.SensorName);
+
+    public static IPropertyInfo bow() => AlertRowProperty(nameof(AlertHistoryRowViewModel.Message), row => row.Message);
+
+    private static IPropertyInfo AlertRowProperty(string name, Func<AlertHistoryRowViewModel, string> get) =>
+        new ClrPropertyInfo(name, o => get((AlertHistoryRowViewModel)o), null, typeof(string));
 }
 
 /// <summary>
