@@ -92,5 +92,9 @@ public partial class MainWindow : Window
             // MainViewModel at open time; otherwise neither is installed.
             OverlayHotkeyService.Install(this, () => mainVm.ToggleOverlayCommand.Execute(null));
         }
+
+        // The overlay shows at start when it was left on, and the process rule starts watching.
+        App.Services.GetRequiredService<GameOverlayService>().Apply();
+        App.Services.GetRequiredService<ProcessOverlayRuleService>().Start();
     }
 }

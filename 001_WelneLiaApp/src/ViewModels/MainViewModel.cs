@@ -24,6 +24,7 @@ public sealed partial class MainViewModel : ObservableObject
     private readonly AppSettings _settings;
     private readonly SettingsStore _settingsStore;
     private readonly MonitoringService _monitoring;
+    private readonly GameOverlayService _overlay;
 
     public MainViewModel(
         DashboardSensorsViewModel dashboard,
@@ -36,7 +37,8 @@ public sealed partial class MainViewModel : ObservableObject
         ClipboardService clipboard,
         AppSettings settings,
         SettingsStore settingsStore,
-        MonitoringService monitoring)
+        MonitoringService monitoring,
+        GameOverlayService overlay)
     {
         Dashboard = dashboard;
         Sensors = sensors;
@@ -49,6 +51,7 @@ public sealed partial class MainViewModel : ObservableObject
         _settings = settings;
         _settingsStore = settingsStore;
         _monitoring = monitoring;
+        _overlay = overlay;
         Loc.LanguageChanged += () =>
         {
             OnPropertyChanged(nameof(Title));
@@ -164,10 +167,14 @@ public sealed partial class MainViewModel : ObservableObject
         _settingsStore.Save();
     }
 
+    /// <summary>
+    /// Turns the game overlay on or off, keeps the choice and shows or hides it.
+    /// </summary>
     [RelayCommand]
     private void ToggleOverlay()
     {
         _settings.GameOverlayEnabled = !_settings.GameOverlayEnabled;
         _settingsStore.Save();
+        _overlay.Apply();
     }
 }

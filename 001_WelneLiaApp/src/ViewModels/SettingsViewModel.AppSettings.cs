@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using WelneLia.App.Resources;
+using WelneLia.App.Services;
 using WelneLia.Core.Configuration;
 using WelneLia.Core.Data;
 using WelneLia.Core.Services;
@@ -39,9 +40,27 @@ public sealed partial class SettingsViewModel
         public static bool SaveReadingsToDatabase { get => Core.SaveReadingsToDatabase; set => Set(s => s.SaveReadingsToDatabase = value); }
         public static bool AktivhalterKeepTeams { get => Core.AktivhalterKeepTeams; set => Set(s => s.AktivhalterKeepTeams = value); }
         public static int AktivhalterIntervalSeconds { get => Core.AktivhalterIntervalSeconds; set => Set(s => s.AktivhalterIntervalSeconds = value); }
-        public static bool GameOverlayEnabled { get => Core.GameOverlayEnabled; set => Set(s => s.GameOverlayEnabled = value); }
-        public static bool GameOverlayClickThrough { get => Core.GameOverlayClickThrough; set => Set(s => s.GameOverlayClickThrough = value); }
-        public static int GameOverlayScalePercent { get => Core.GameOverlayScalePercent; set => Set(s => s.GameOverlayScalePercent = value); }
+        public static bool GameOverlayClickThrough { get => Core.GameOverlayClickThrough; set => SetOverlay(s => s.GameOverlayClickThrough = value); }
+        public static int GameOverlayScalePercent { get => Core.GameOverlayScalePercent; set => SetOverlay(s => s.GameOverlayScalePercent = value); }
+
+        /// <summary>
+        /// The checkbox toggles the overlay the way the hotkey and the tray do.
+        /// </summary>
+        public static bool GameOverlayEnabled
+        {
+            get => Core.GameOverlayEnabled;
+            set
+            {
+                if (value != Core.GameOverlayEnabled)
+                    Get<MainViewModel>().ToggleOverlayCommand.Execute(null);
+            }
+        }
+
+        private static void SetOverlay(Action<CoreSettings> change)
+        {
+            Set(change);
+            Get<GameOverlayService>().Apply();
+        }
 
         public static bool AktivhalterEnabled
         {

@@ -1,0 +1,42 @@
+using WelneLia.App.ViewModels;
+using WelneLia.Core.Configuration;
+
+namespace WelneLia.App.Services;
+
+/// <summary>
+/// Shows the game overlay while GameOverlayEnabled is on, scaled and click-through as set.
+/// </summary>
+public sealed class GameOverlayService
+{
+    private readonly OverlayViewModel _viewModel;
+    private readonly AppSettings _settings;
+    private OverlayWindow? _window;
+
+    public GameOverlayService(OverlayViewModel viewModel, AppSettings settings)
+    {
+        _viewModel = viewModel;
+        _settings = settings;
+    }
+
+    public bool IsVisible => _window is not null;
+
+    /// <summary>
+    /// Shows or hides the overlay as the settings say, with their current scale and click-through.
+    /// </summary>
+    public void Apply()
+    {
+        if (!_settings.GameOverlayEnabled)
+        {
+            _window?.Close();
+            _window = null;
+            return;
+        }
+
+        if (_window is null)
+        {
+            _window = new OverlayWindow { DataContext = _viewModel };
+            _window.Show();
+        }
+        _window.Apply(_settings.GameOverlayScalePercent, _settings.GameOverlayClickThrough);
+    }
+}

@@ -1,9 +1,0 @@
-namespace WelneLia.App.Services;
-
-public sealed class GameOverlayService
-{
-}
-
-public sealed class ProcessOverlayRuleService
-{
-}

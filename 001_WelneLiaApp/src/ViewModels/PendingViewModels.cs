@@ -1,7 +1,0 @@
-using CommunityToolkit.Mvvm.ComponentModel;
-
-namespace WelneLia.App.ViewModels;
-
-public sealed partial class OverlayViewModel : ObservableObject
-{
-}
