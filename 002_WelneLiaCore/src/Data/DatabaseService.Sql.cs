@@ -33,15 +33,18 @@ public sealed partial class DatabaseService
     /// </summary>
     public void PurgeReadingsOlderThanDays(int days)
     {
-        // Zero or negative days disables purging entirely.
-        if (days <= 0) return;
-        EnsureOpen();
-        // The cutoff is compared as "O" text like the stored timestamps. With days 30, rows
-        // stamped before now minus 30 days go, and a row exactly at the cutoff stays.
-        var cutUtc = DateTime.UtcNow.AddDays(-days).ToString("O");
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = "DELETE FROM sensor_readings WHERE timestamp_utc < $cut";
-        cmd.Parameters.AddWithValue("$cut", cutUtc);
-        cmd.ExecuteNonQuery();
+        lock (_gate)
+        {
+            // Zero or negative days disables purging entirely.
+            if (days <= 0) return;
+            EnsureOpen();
+            // The cutoff is compared as "O" text like the stored timestamps. With days 30, rows
+            // stamped before now minus 30 days go, and a row exactly at the cutoff stays.
+            var cutUtc = DateTime.UtcNow.AddDays(-days).ToString("O");
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = "DELETE FROM sensor_readings WHERE timestamp_utc < $cut";
+            cmd.Parameters.AddWithValue("$cut", cutUtc);
+            cmd.ExecuteNonQuery();
+        }
     }
 }

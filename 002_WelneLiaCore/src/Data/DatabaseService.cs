@@ -7,6 +7,11 @@ public sealed partial class DatabaseService : IDisposable
 {
     private readonly string _dbPath;
     private SqliteConnection? _connection;
+    /// <summary>
+    /// One connection serves every thread (the monitoring cycle, the local API, the windows), so
+    /// its commands run one at a time.
+    /// </summary>
+    private readonly object _gate = new();
 
     /// <summary>
     /// This runs before every alert call instead of in Initialize. IF NOT EXISTS makes repeats a
@@ -36,29 +41,32 @@ public sealed partial class DatabaseService : IDisposable
 
     public void SaveAlert(WelneLia.Core.Services.AlertEntry alert)
     {
-        // A null alert is dropped without writing anything.
-        if (alert is null) return;
-        EnsureAlertHistoryTable();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = """
-            INSERT INTO alert_history
-                (sensor_id, sensor_name, hardware_name, value, unit, severity, message, timestamp_utc)
-            VALUES
-                ($id, $name, $hw, $val, $unit, $sev, $msg, $ts)
-            """;
-        cmd.Parameters.AddWithValue("$id",   alert.SensorId);
-        cmd.Parameters.AddWithValue("$name", alert.SensorName);
-        // Null hardware and unit are stored as empty text, so rows written here never hold NULL in
-        // those columns.
-        cmd.Parameters.AddWithValue("$hw",   alert.HardwareName ?? string.Empty);
-        cmd.Parameters.AddWithValue("$val",  alert.Value);
-        cmd.Parameters.AddWithValue("$unit", alert.Unit ?? string.Empty);
-        cmd.Parameters.AddWithValue("$sev",  (int)alert.Severity);
-        cmd.Parameters.AddWithValue("$msg",  alert.Message);
-        // Range queries compare these "O" strings as text. They sort in time order only when every
-        // stored value has the same DateTime Kind, for example all UTC ending in Z.
-        cmd.Parameters.AddWithValue("$ts",   alert.TimestampUtc.ToString("O"));
-        cmd.ExecuteNonQuery();
+        lock (_gate)
+        {
+            // A null alert is dropped without writing anything.
+            if (alert is null) return;
+            EnsureAlertHistoryTable();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = """
+                INSERT INTO alert_history
+                    (sensor_id, sensor_name, hardware_name, value, unit, severity, message, timestamp_utc)
+                VALUES
+                    ($id, $name, $hw, $val, $unit, $sev, $msg, $ts)
+                """;
+            cmd.Parameters.AddWithValue("$id",   alert.SensorId);
+            cmd.Parameters.AddWithValue("$name", alert.SensorName);
+            // Null hardware and unit are stored as empty text, so rows written here never hold NULL in
+            // those columns.
+            cmd.Parameters.AddWithValue("$hw",   alert.HardwareName ?? string.Empty);
+            cmd.Parameters.AddWithValue("$val",  alert.Value);
+            cmd.Parameters.AddWithValue("$unit", alert.Unit ?? string.Empty);
+            cmd.Parameters.AddWithValue("$sev",  (int)alert.Severity);
+            cmd.Parameters.AddWithValue("$msg",  alert.Message);
+            // Range queries compare these "O" strings as text. They sort in time order only when every
+            // stored value has the same DateTime Kind, for example all UTC ending in Z.
+            cmd.Parameters.AddWithValue("$ts",   alert.TimestampUtc.ToString("O"));
+            cmd.ExecuteNonQuery();
+        }
     }
 
     /// <summary>
@@ -70,38 +78,41 @@ public sealed partial class DatabaseService : IDisposable
         SensorSeverity? minSeverity = null,
         int limit = 500)
     {
-        EnsureAlertHistoryTable();
-        var list = new List<WelneLia.Core.Services.AlertEntry>();
-        using var cmd = _connection!.CreateCommand();
-        // The severity clause is added only when a minimum is given, and $sev is bound only in
-        // that case.
-        cmd.CommandText =
-            "SELECT sensor_id, sensor_name, hardware_name, value, unit, severity, message, timestamp_utc " +
-            "FROM alert_history " +
-            "WHERE timestamp_utc >= $since " +
-            (minSeverity.HasValue ? "AND severity >= $sev " : string.Empty) +
-            "ORDER BY timestamp_utc DESC " +
-            "LIMIT $limit";
-        cmd.Parameters.AddWithValue("$since", sinceUtc.ToString("O"));
-        if (minSeverity.HasValue)
-            cmd.Parameters.AddWithValue("$sev", (int)minSeverity.Value);
-        cmd.Parameters.AddWithValue("$limit", limit);
-        using var r = cmd.ExecuteReader();
-        while (r.Read())
+        lock (_gate)
         {
-            list.Add(new WelneLia.Core.Services.AlertEntry
+            EnsureAlertHistoryTable();
+            var list = new List<WelneLia.Core.Services.AlertEntry>();
+            using var cmd = _connection!.CreateCommand();
+            // The severity clause is added only when a minimum is given, and $sev is bound only in
+            // that case.
+            cmd.CommandText =
+                "SELECT sensor_id, sensor_name, hardware_name, value, unit, severity, message, timestamp_utc " +
+                "FROM alert_history " +
+                "WHERE timestamp_utc >= $since " +
+                (minSeverity.HasValue ? "AND severity >= $sev " : string.Empty) +
+                "ORDER BY timestamp_utc DESC " +
+                "LIMIT $limit";
+            cmd.Parameters.AddWithValue("$since", sinceUtc.ToString("O"));
+            if (minSeverity.HasValue)
+                cmd.Parameters.AddWithValue("$sev", (int)minSeverity.Value);
+            cmd.Parameters.AddWithValue("$limit", limit);
+            using var r = cmd.ExecuteReader();
+            while (r.Read())
             {
-                SensorId     = r.GetString(0),
-                SensorName   = r.GetString(1),
-                HardwareName = r.IsDBNull(2) ? null : r.GetString(2),
-                Value        = r.GetDouble(3),
-                Unit         = r.IsDBNull(4) ? string.Empty : r.GetString(4),
-                Severity     = (SensorSeverity)r.GetInt32(5),
-                Message      = r.GetString(6),
-                TimestampUtc = DateTime.Parse(r.GetString(7), null, System.Globalization.DateTimeStyles.RoundtripKind),
-            });
+                list.Add(new WelneLia.Core.Services.AlertEntry
+                {
+                    SensorId     = r.GetString(0),
+                    SensorName   = r.GetString(1),
+                    HardwareName = r.IsDBNull(2) ? null : r.GetString(2),
+                    Value        = r.GetDouble(3),
+                    Unit         = r.IsDBNull(4) ? string.Empty : r.GetString(4),
+                    Severity     = (SensorSeverity)r.GetInt32(5),
+                    Message      = r.GetString(6),
+                    TimestampUtc = DateTime.Parse(r.GetString(7), null, System.Globalization.DateTimeStyles.RoundtripKind),
+                });
+            }
+            return list;
         }
-        return list;
     }
 
     /// <summary>
@@ -109,10 +120,13 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public void ClearAlertHistory()
     {
-        EnsureAlertHistoryTable();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = "DELETE FROM alert_history";
-        cmd.ExecuteNonQuery();
+        lock (_gate)
+        {
+            EnsureAlertHistoryTable();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = "DELETE FROM alert_history";
+            cmd.ExecuteNonQuery();
+        }
     }
 
     /// <summary>
@@ -134,42 +148,48 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public void Initialize()
     {
-        _connection = new SqliteConnection($"Data Source={_dbPath}");
-        _connection.Open();
+        lock (_gate)
+        {
+            _connection = new SqliteConnection($"Data Source={_dbPath}");
+            _connection.Open();
 
-        using var cmd = _connection.CreateCommand();
-        cmd.CommandText = """
-            CREATE TABLE IF NOT EXISTS sensor_readings (
-                id INTEGER PRIMARY KEY AUTOINCREMENT,
-                sensor_id TEXT NOT NULL,
-                value REAL NOT NULL,
-                severity INTEGER NOT NULL,
-                timestamp_utc TEXT NOT NULL
-            );
-            CREATE INDEX IF NOT EXISTS idx_readings_sensor_time
-                ON sensor_readings(sensor_id, timestamp_utc);
+            using var cmd = _connection.CreateCommand();
+            cmd.CommandText = """
+                CREATE TABLE IF NOT EXISTS sensor_readings (
+                    id INTEGER PRIMARY KEY AUTOINCREMENT,
+                    sensor_id TEXT NOT NULL,
+                    value REAL NOT NULL,
+                    severity INTEGER NOT NULL,
+                    timestamp_utc TEXT NOT NULL
+                );
+                CREATE INDEX IF NOT EXISTS idx_readings_sensor_time
+                    ON sensor_readings(sensor_id, timestamp_utc);
 
-            CREATE TABLE IF NOT EXISTS app_settings (
-                key TEXT PRIMARY KEY,
-                value TEXT NOT NULL
-            );
-            """;
-        cmd.ExecuteNonQuery();
+                CREATE TABLE IF NOT EXISTS app_settings (
+                    key TEXT PRIMARY KEY,
+                    value TEXT NOT NULL
+                );
+                """;
+            cmd.ExecuteNonQuery();
+        }
     }
 
     public void SaveReading(SensorReading reading)
     {
-        EnsureOpen();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = """
-            INSERT INTO sensor_readings (sensor_id, value, severity, timestamp_utc)
-            VALUES ($id, $val, $sev, $ts)
-            """;
-        cmd.Parameters.AddWithValue("$id", reading.SensorId);
-        cmd.Parameters.AddWithValue("$val", reading.Value);
-        cmd.Parameters.AddWithValue("$sev", (int)reading.Severity);
-        cmd.Parameters.AddWithValue("$ts", reading.TimestampUtc.ToString("O"));
-        cmd.ExecuteNonQuery();
+        lock (_gate)
+        {
+            EnsureOpen();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = """
+                INSERT INTO sensor_readings (sensor_id, value, severity, timestamp_utc)
+                VALUES ($id, $val, $sev, $ts)
+                """;
+            cmd.Parameters.AddWithValue("$id", reading.SensorId);
+            cmd.Parameters.AddWithValue("$val", reading.Value);
+            cmd.Parameters.AddWithValue("$sev", (int)reading.Severity);
+            cmd.Parameters.AddWithValue("$ts", reading.TimestampUtc.ToString("O"));
+            cmd.ExecuteNonQuery();
+        }
     }
 
     /// <summary>
@@ -178,31 +198,34 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public IReadOnlyList<SensorReading> GetReadings(string sensorId, DateTime sinceUtc, DateTime untilUtc)
     {
-        EnsureOpen();
-        var list = new List<SensorReading>();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = """
-            SELECT sensor_id, value, severity, timestamp_utc
-            FROM sensor_readings
-            WHERE sensor_id = $id AND timestamp_utc >= $since AND timestamp_utc <= $until
-            ORDER BY timestamp_utc ASC
-            """;
-        cmd.Parameters.AddWithValue("$id", sensorId);
-        cmd.Parameters.AddWithValue("$since", sinceUtc.ToString("O"));
-        cmd.Parameters.AddWithValue("$until", untilUtc.ToString("O"));
-        using var r = cmd.ExecuteReader();
-        while (r.Read())
+        lock (_gate)
         {
-            list.Add(new SensorReading
+            EnsureOpen();
+            var list = new List<SensorReading>();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = """
+                SELECT sensor_id, value, severity, timestamp_utc
+                FROM sensor_readings
+                WHERE sensor_id = $id AND timestamp_utc >= $since AND timestamp_utc <= $until
+                ORDER BY timestamp_utc ASC
+                """;
+            cmd.Parameters.AddWithValue("$id", sensorId);
+            cmd.Parameters.AddWithValue("$since", sinceUtc.ToString("O"));
+            cmd.Parameters.AddWithValue("$until", untilUtc.ToString("O"));
+            using var r = cmd.ExecuteReader();
+            while (r.Read())
             {
-                SensorId = r.GetString(0),
-                Value = r.GetDouble(1),
-                Severity = (SensorSeverity)r.GetInt32(2),
-                TimestampUtc = DateTime.Parse(r.GetString(3), null, System.Globalization.DateTimeStyles.RoundtripKind),
-                DisplayValue = r.GetDouble(1).ToString("0.##"),
-            });
+                list.Add(new SensorReading
+                {
+                    SensorId = r.GetString(0),
+                    Value = r.GetDouble(1),
+                    Severity = (SensorSeverity)r.GetInt32(2),
+                    TimestampUtc = DateTime.Parse(r.GetString(3), null, System.Globalization.DateTimeStyles.RoundtripKind),
+                    DisplayValue = r.GetDouble(1).ToString("0.##"),
+                });
+            }
+            return list;
         }
-        return list;
     }
 
     /// <summary>
@@ -210,15 +233,18 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public void SetSetting(string key, string value)
     {
-        EnsureOpen();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = """
-            INSERT INTO app_settings (key, value) VALUES ($k, $v)
-            ON CONFLICT(key) DO UPDATE SET value = excluded.value
-            """;
-        cmd.Parameters.AddWithValue("$k", key);
-        cmd.Parameters.AddWithValue("$v", value);
-        cmd.ExecuteNonQuery();
+        lock (_gate)
+        {
+            EnsureOpen();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = """
+                INSERT INTO app_settings (key, value) VALUES ($k, $v)
+                ON CONFLICT(key) DO UPDATE SET value = excluded.value
+                """;
+            cmd.Parameters.AddWithValue("$k", key);
+            cmd.Parameters.AddWithValue("$v", value);
+            cmd.ExecuteNonQuery();
+        }
     }
 
     /// <summary>
@@ -226,11 +252,14 @@ public sealed partial class DatabaseService : IDisposable
     /// </summary>
     public string? GetSetting(string key)
     {
-        EnsureOpen();
-        using var cmd = _connection!.CreateCommand();
-        cmd.CommandText = "SELECT value FROM app_settings WHERE key = $k LIMIT 1";
-        cmd.Parameters.AddWithValue("$k", key);
-        return cmd.ExecuteScalar() as string;
+        lock (_gate)
+        {
+            EnsureOpen();
+            using var cmd = _connection!.CreateCommand();
+            cmd.CommandText = "SELECT value FROM app_settings WHERE key = $k LIMIT 1";
+            cmd.Parameters.AddWithValue("$k", key);
+            return cmd.ExecuteScalar() as string;
+        }
     }
 
     /// <summary>
