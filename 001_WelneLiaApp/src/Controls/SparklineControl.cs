@@ -7,7 +7,7 @@ namespace WelneLia.App.Controls;
 /// <summary>
 /// A small line chart of recent values, scaled between their minimum and maximum.
 /// </summary>
-public sealed class SparklineControl : Control
+public class SparklineControl : Control
 {
     public static readonly StyledProperty<IReadOnlyList<double>?> ValuesProperty =
         AvaloniaProperty.Register<SparklineControl, IReadOnlyList<double>?>(nameof(Values));

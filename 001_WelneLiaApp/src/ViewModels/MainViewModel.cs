@@ -52,19 +52,8 @@ public sealed partial class MainViewModel : ObservableObject
         _settingsStore = settingsStore;
         _monitoring = monitoring;
         _overlay = overlay;
-        Loc.LanguageChanged += () =>
-        {
-            OnPropertyChanged(nameof(Title));
-            OnPropertyChanged(nameof(Subtitle));
-            OnPropertyChanged(nameof(HelpLabel));
-            OnPropertyChanged(nameof(SettingsLabel));
-            OnPropertyChanged(nameof(TaskManagerLabel));
-            OnPropertyChanged(nameof(SqlAdminLabel));
-            OnPropertyChanged(nameof(ToolsLabel));
-            OnPropertyChanged(nameof(OpenSensorDetailsHeader));
-            OnPropertyChanged(nameof(CopySensorValueHeader));
-            OnPropertyChanged(nameof(ExportSensorHistoryHeader));
-        };
+        // Every label is read from the string tables, so a new language re-reads them all.
+        Loc.LanguageChanged += () => OnPropertyChanged(string.Empty);
     }
 
     public DashboardSensorsViewModel Dashboard { get; }

@@ -9,24 +9,12 @@ namespace WelneLia.Platform.Linux;
 /// </summary>
 public sealed class LinuxPlatformActivityService : IPlatformActivityService
 {
-    private readonly Dictionary<string, long> _previousCounters = new(StringComparer.Ordinal);
+    private readonly LinuxProcFs.CounterRates _rates = new();
     private IReadOnlyList<LinuxProcFs.CpuTimes> _previousCpu = [];
-    private DateTime _previousReadUtc;
 
     public PlatformActivity ReadActivity()
     {
-        var now = DateTime.UtcNow;
-        var seconds = _previousReadUtc == default ? 0 : (now - _previousReadUtc).TotalSeconds;
-        _previousReadUtc = now;
-
-        double Rate(string key, long counter)
-        {
-            var rate = seconds > 0 && _previousCounters.TryGetValue(key, out var previous) && counter >= previous
-                ? (counter - previous) / seconds
-                : 0;
-            _previousCounters[key] = counter;
-            return rate;
-        }
+        _rates.BeginRead(DateTime.UtcNow);
 
         var cpu = LinuxProcFs.ReadCpuTimes();
         var loads = cpu.Select((times, i) => LinuxProcFs.LoadPercent(i < _previousCpu.Count ? _previousCpu[i] : default, times)).ToList();
@@ -43,7 +31,7 @@ public sealed class LinuxPlatformActivityService : IPlatformActivityService
         {
             var fields = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (fields.Length > 12 && disks.Contains(fields[2]))
-                diskActive = Math.Max(diskActive, Math.Clamp(Rate("disk/" + fields[2], long.Parse(fields[12], CultureInfo.InvariantCulture)) / 10, 0, 100));
+                diskActive = Math.Max(diskActive, Math.Clamp(_rates.Rate("disk/" + fields[2], long.Parse(fields[12], CultureInfo.InvariantCulture)) / 10, 0, 100));
         }
 
         var volumes = DriveInfo.GetDrives()
@@ -60,7 +48,7 @@ public sealed class LinuxPlatformActivityService : IPlatformActivityService
                 var received = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "rx_bytes"));
                 var sent = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "tx_bytes"));
                 if (name != "lo" && received is not null && sent is not null)
-                    adapters.Add(new AdapterActivity(name, Rate($"net/{name}/rx", received.Value), Rate($"net/{name}/tx", sent.Value)));
+                    adapters.Add(new AdapterActivity(name, _rates.Rate($"net/{name}/rx", received.Value), _rates.Rate($"net/{name}/tx", sent.Value)));
             }
         }
 

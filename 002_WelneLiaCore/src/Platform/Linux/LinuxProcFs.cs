@@ -49,6 +49,37 @@ internal static class LinuxProcFs
     }
 
     /// <summary>
+    /// Growth per second of counters such as byte and busy-time totals between two reads.
+    /// </summary>
+    public sealed class CounterRates
+    {
+        private readonly Dictionary<string, long> _previous = new(StringComparer.Ordinal);
+        private DateTime _previousReadUtc;
+        private double _seconds;
+
+        /// <summary>
+        /// Starts a read: rates cover the time since the previous one, and are 0 on the first.
+        /// </summary>
+        public void BeginRead(DateTime nowUtc)
+        {
+            _seconds = _previousReadUtc == default ? 0 : (nowUtc - _previousReadUtc).TotalSeconds;
+            _previousReadUtc = nowUtc;
+        }
+
+        /// <summary>
+        /// A counter that went back (a reset interface, say) gives 0.
+        /// </summary>
+        public double Rate(string key, long counter)
+        {
+            var rate = _seconds > 0 && _previous.TryGetValue(key, out var previous) && counter >= previous
+                ? (counter - previous) / _seconds
+                : 0;
+            _previous[key] = counter;
+            return rate;
+        }
+    }
+
+    /// <summary>
     /// The /proc/meminfo fields in bytes, such as MemTotal and MemAvailable.
     /// </summary>
     public static Dictionary<string, long> ReadMemInfo()

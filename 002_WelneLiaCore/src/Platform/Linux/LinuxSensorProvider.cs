@@ -13,14 +13,13 @@ namespace WelneLia.Platform.Linux;
 /// </summary>
 public sealed class LinuxSensorProvider : ISensorProvider
 {
-    private readonly Dictionary<string, long> _previousCounters = new(StringComparer.Ordinal);
+    private readonly LinuxProcFs.CounterRates _rates = new();
     private IReadOnlyList<LinuxProcFs.CpuTimes> _previousCpu = [];
-    private DateTime _previousReadUtc;
 
     public MonitoringSnapshot ReadSnapshot()
     {
         var now = DateTime.UtcNow;
-        var seconds = _previousReadUtc == default ? 0 : (now - _previousReadUtc).TotalSeconds;
+        _rates.BeginRead(now);
         var sensors = new List<SensorDefinition>();
         var readings = new List<SensorReading>();
 
@@ -39,16 +38,6 @@ public sealed class LinuxSensorProvider : ISensorProvider
             });
         }
 
-        // A counter's growth per second since the last read; 0 on the first read.
-        double Rate(string key, long counter)
-        {
-            var rate = seconds > 0 && _previousCounters.TryGetValue(key, out var previous) && counter >= previous
-                ? (counter - previous) / seconds
-                : 0;
-            _previousCounters[key] = counter;
-            return rate;
-        }
-
         ReadCpu(Add);
         ReadMemory(Add);
         foreach (var disk in LinuxProcFs.EnumerateDisks())
@@ -57,17 +46,16 @@ public sealed class LinuxSensorProvider : ISensorProvider
             var stat = LinuxProcFs.ReadText($"/sys/block/{disk}/stat")?.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (stat is { Length: > 9 } && long.TryParse(stat[9], CultureInfo.InvariantCulture, out var ioTicks))
             {
-                var busy = Math.Clamp(Rate($"disk/{disk}", ioTicks) / 10, 0, 100);
+                var busy = Math.Clamp(_rates.Rate($"disk/{disk}", ioTicks) / 10, 0, 100);
                 Add($"disk/{disk}/busy", Loc.Format("Main.Sensors.Name.Pdh.DiskBusy", disk), disk, "%", HardwareCategory.Storage, busy);
             }
         }
 
-        ReadNetwork(Add, Rate);
+        ReadNetwork(Add, _rates.Rate);
         ReadHwmon(Add);
         ReadThermalZones(Add);
         ReadGpuLoad(Add);
 
-        _previousReadUtc = now;
         return new MonitoringSnapshot { Sensors = sensors, Readings = readings, CapturedAtUtc = now };
     }
 
