@@ -226,6 +226,25 @@ public class CoreTests
     }
 
     [Fact]
+    public void The_library_calls_no_screen_uses_yet_keep_their_rules()
+    {
+        Assert.True(WelneLia.Core.Snmp.SnmpHostAddressHelper.IsConfiguredHost(" 192.168.1.20 "));
+        Assert.True(WelneLia.Core.Snmp.SnmpHostAddressHelper.IsConfiguredHost("nas-01.local"));
+        Assert.False(WelneLia.Core.Snmp.SnmpHostAddressHelper.IsConfiguredHost("-bad-"));
+        Assert.False(WelneLia.Core.Snmp.SnmpHostAddressHelper.IsConfiguredHost(" "));
+
+        using var host = new CoreHost();
+        var database = host.Get<DatabaseService>();
+        DismissedSmartTipsStore.Save(database, ["tip-a", "tip-a", " ", "Tip-A"]);
+        Assert.Equal(["Tip-A", "tip-a"], DismissedSmartTipsStore.Load(database).Order(StringComparer.Ordinal));
+        database.SetSetting(DismissedSmartTipsStore.SettingKey, "{not json");
+        Assert.Empty(DismissedSmartTipsStore.Load(database));
+
+        var programs = ProgramsService.ScanDesktopEntries();
+        Assert.Equal(programs.Select(p => p.Name).Order(StringComparer.OrdinalIgnoreCase), programs.Select(p => p.Name));
+    }
+
+    [Fact]
     public void Hysteresis_holds_a_severity_until_the_value_clears_the_band()
     {
         var threshold = new SensorThreshold("Temperature", 80, 90) { WarningHysteresis = 2, CriticalHysteresis = 3 };

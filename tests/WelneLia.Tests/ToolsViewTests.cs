@@ -65,7 +65,6 @@ public class ToolsViewTests
             Severity = SensorSeverity.Critical, Message = "too hot", TimestampUtc = DateTime.UtcNow,
         });
         var (view, tools, window) = OpenTools(host);
-        tools.LoadAlertHistoryCommand.Execute(null);
 
         var texts = TextsOfTab(window, view, 1);
         Assert.Contains("CPU package", texts);

@@ -121,7 +121,6 @@ public sealed partial class ToolsViewModel : ObservableObject
 
     partial void OnSelectedAlertHistoryRangeChanged(AlertHistoryRange value) => LoadAlertHistory();
 
-    [RelayCommand]
     private void LoadAlertHistory()
     {
         AlertHistory.Clear();
