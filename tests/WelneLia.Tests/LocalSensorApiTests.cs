@@ -80,6 +80,23 @@ public class LocalSensorApiTests
     }
 
     [Fact]
+    public async Task A_request_the_listener_refuses_leaves_the_api_answering()
+    {
+        var (host, port) = StartApi(new TestSensorSource(), _ => { });
+        using var _ = host;
+        // A POST with no body and no Content-Length: the listener itself answers 411 and closes the response.
+        using (var client = new TcpClient())
+        {
+            await client.ConnectAsync(IPAddress.Loopback, port);
+            var stream = client.GetStream();
+            await stream.WriteAsync("POST /api/health HTTP/1.1\r\nHost: localhost\r\nConnection: close\r\n\r\n"u8.ToArray());
+            Assert.Contains(" 411 ", await new StreamReader(stream).ReadLineAsync());
+        }
+
+        Assert.Equal(HttpStatusCode.OK, (await Http.GetAsync($"http://127.0.0.1:{port}/api/health")).StatusCode);
+    }
+
+    [Fact]
     public async Task With_remote_access_requests_need_the_token()
     {
         var (host, port) = StartApi(new TestSensorSource(), s =>

@@ -116,7 +116,8 @@ public sealed class LocalSensorApiService : IDisposable
             catch (Exception ex)
             {
                 _logger.LogWarning(ex, "Local API request {Path} failed", context.Request.Url?.AbsolutePath);
-                context.Response.StatusCode = 500;
+                try { context.Response.StatusCode = 500; }
+                catch (Exception) { /* The response was already sent or closed; go on with the next request. */ }
             }
             finally
             {
