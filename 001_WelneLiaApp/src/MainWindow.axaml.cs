@@ -39,15 +39,19 @@ public partial class MainWindow : Window
     /// </summary>
     public static TaskManagerPerformanceViewModel? TaskManagerPerformanceModel { get; internal set; }
 
-    private void Tools_Click(object? sender, RoutedEventArgs e) =>
+    private void Tools_Click(object? sender, RoutedEventArgs e)
+    {
+        var tools = App.Services!.GetRequiredService<ToolsViewModel>();
+        tools.LoadAlertHistory();
         new Window
         {
             Title = Loc.Get("Tools.Title"),
             Width = 1100,
             Height = 760,
             Background = Background,
-            Content = new ToolsView { DataContext = App.Services!.GetRequiredService<ToolsViewModel>() },
+            Content = new ToolsView { DataContext = tools },
         }.Show(this);
+    }
 
     private void TaskManager_Click(object? sender, RoutedEventArgs e) =>
         new TaskManagerPerformanceWindow(App.Services!.GetRequiredService<IPlatformActivityService>()).Show(this);

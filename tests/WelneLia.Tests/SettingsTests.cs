@@ -4,6 +4,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using WelneLia.App;
 using WelneLia.App.Resources;
+using WelneLia.App.Services;
 using WelneLia.App.ViewModels;
 using WelneLia.Core.Configuration;
 using WelneLia.Core.Data;
@@ -95,6 +96,20 @@ public class SettingsTests
         Assert.True(SpinWait.SpinUntil(CoreTests.InhibitorHeld, TimeSpan.FromSeconds(5)));
         settings.AktivhalterEnabled = false;
         Assert.True(SpinWait.SpinUntil(() => !CoreTests.InhibitorHeld(), TimeSpan.FromSeconds(5)));
+    }
+
+    [AvaloniaFact]
+    public void The_overlay_box_follows_a_toggle_from_elsewhere()
+    {
+        using var host = new AppHost();
+        var settings = host.Get<SettingsViewModel>();
+
+        host.Get<MainViewModel>().ToggleOverlayCommand.Execute(null);
+        Assert.True(settings.GameOverlayEnabled);
+
+        // The first click on the box then turns it off.
+        settings.GameOverlayEnabled = false;
+        Assert.False(host.Get<GameOverlayService>().IsVisible);
     }
 
     [AvaloniaFact]

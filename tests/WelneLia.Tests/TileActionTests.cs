@@ -70,6 +70,25 @@ public class TileActionTests
     }
 
     [AvaloniaFact]
+    public async Task A_chosen_sensor_stays_chosen_when_a_new_snapshot_arrives()
+    {
+        using var host = new AppHost();
+        host.Source.Values[TestSensorSource.Sensor("a", "%")] = 10;
+        host.Source.Values[TestSensorSource.Sensor("b", "%")] = 20;
+        await host.PollAsync();
+        var history = host.Get<HistoryViewModel>();
+        var window = new HistoryWindow(history);
+        window.Show();
+        var box = window.GetVisualDescendants().OfType<ComboBox>().Single(c => c.ItemsSource == history.SensorOptions);
+        box.SelectedItem = history.SensorOptions.Single(o => o.Id == "b");
+
+        await host.PollAsync();
+
+        Assert.Equal("b", history.SelectedSensor?.Id);
+        Assert.Equal("b", Assert.IsType<SensorOption>(box.SelectedItem).Id);
+    }
+
+    [AvaloniaFact]
     public async Task An_absolute_range_with_from_after_to_tells_the_order()
     {
         using var host = new AppHost();

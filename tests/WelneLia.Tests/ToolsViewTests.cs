@@ -79,6 +79,26 @@ public class ToolsViewTests
     }
 
     [AvaloniaFact]
+    public void An_alert_saved_after_start_shows_when_the_tools_window_opens()
+    {
+        using var host = new AppHost();
+        var tools = host.Get<ToolsViewModel>();
+        tools.ClearAlertHistoryCommand.Execute(null);
+        host.Get<DatabaseService>().SaveAlert(new AlertEntry
+        {
+            SensorId = "cpu", SensorName = "CPU package", Value = 97, Unit = "°C",
+            Severity = SensorSeverity.Critical, Message = "too hot", TimestampUtc = DateTime.UtcNow,
+        });
+        var main = AppTests.OpenMainWindow(host);
+
+        main.GetVisualDescendants().OfType<Button>().First(b => Equals(b.Content, Loc.Get("Main.Button.Tools")))
+            .RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+
+        Assert.Equal("too hot", Assert.Single(tools.AlertHistory).Message);
+        Assert.Empty(tools.AlertHistoryStatusText);
+    }
+
+    [AvaloniaFact]
     public async Task Cpu_info_dns_folders_and_the_system_report_work_through_the_view()
     {
         using var host = new AppHost();

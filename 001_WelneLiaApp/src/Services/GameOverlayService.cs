@@ -21,10 +21,16 @@ public sealed class GameOverlayService
     public bool IsVisible => _window is not null;
 
     /// <summary>
+    /// Raised on every Apply, so views of GameOverlayEnabled follow the hotkey, tray and process rule.
+    /// </summary>
+    public event Action? Applying;
+
+    /// <summary>
     /// Shows or hides the overlay as the settings say, with their current scale and click-through.
     /// </summary>
     public void Apply()
     {
+        Applying?.Invoke();
         if (!_settings.GameOverlayEnabled)
         {
             _window?.Close();

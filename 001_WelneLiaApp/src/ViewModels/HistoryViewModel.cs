@@ -322,6 +322,8 @@ public sealed partial class HistoryViewModel : ObservableObject
 
     private void RefreshSensorList()
     {
+        // Read before the clear, which makes a bound ComboBox push null into SelectedSensor.
+        var selectedId = SelectedSensor?.Id;
         SensorOptions.Clear();
         var snapshot = _monitoring.LastSnapshot;
         if (snapshot is null)
@@ -335,11 +337,11 @@ public sealed partial class HistoryViewModel : ObservableObject
             SensorOptions.Add(new SensorOption(sensor.Group + " · " + sensor.Name, sensor.Id));
         }
 
-        // An existing selection is kept across rebuilds. A default is chosen only when nothing is
-        // selected yet, and choosing it triggers a history load.
-        if (SensorOptions.Count > 0 && SelectedSensor is null)
+        // An existing selection is kept across rebuilds. A default is chosen only when no sensor
+        // of the list was selected, and choosing it triggers a history load.
+        if (SensorOptions.Count > 0)
         {
-            SelectedSensor = SensorOptions[0];
+            SelectedSensor = SensorOptions.FirstOrDefault(s => s.Id == selectedId) ?? SensorOptions[0];
         }
     }
 }

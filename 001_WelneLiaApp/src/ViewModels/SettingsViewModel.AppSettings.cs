@@ -56,10 +56,12 @@ public sealed partial class SettingsViewModel
             }
         }
 
+        public static GameOverlayService Overlay => Get<GameOverlayService>();
+
         private static void SetOverlay(Action<CoreSettings> change)
         {
             Set(change);
-            Get<GameOverlayService>().Apply();
+            Overlay.Apply();
         }
 
         public static bool AktivhalterEnabled

@@ -19,6 +19,7 @@ public sealed partial class SettingsViewModel : ViewModelBase
     {
         // Every label is read from the string tables, so a new language re-reads them all.
         WelneLia.Core.Localization.Loc.LanguageChanged += () => OnPropertyChanged(string.Empty);
+        AppSettings.Overlay.Applying += () => GameOverlayEnabled = AppSettings.GameOverlayEnabled;
         // Only the neutral part of the culture name is kept, so "de-AT" becomes "de" and can match
         // a pack code. An invariant culture gives an empty name, which simply finds no pack.
         var current = CultureInfo.CurrentUICulture.Name.Split('-')[0];

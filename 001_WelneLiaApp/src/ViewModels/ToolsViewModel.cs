@@ -121,8 +121,12 @@ public sealed partial class ToolsViewModel : ObservableObject
 
     partial void OnSelectedAlertHistoryRangeChanged(AlertHistoryRange value) => LoadAlertHistory();
 
-    private void LoadAlertHistory()
+    /// <summary>
+    /// Reads the alerts of the chosen range again; the Tools window does so each time it opens.
+    /// </summary>
+    public void LoadAlertHistory()
     {
+        AlertHistoryStatusText = string.Empty;
         AlertHistory.Clear();
         foreach (var alert in _database.GetRecentAlerts(DateTime.UtcNow.AddDays(-SelectedAlertHistoryRange.Days)))
             AlertHistory.Add(new AlertHistoryRowViewModel(alert));

@@ -35,9 +35,13 @@ public partial class SqlAdminWindow : Window
             {
                 Header = header,
                 Binding = new Binding(SqlResultRowViewModel.ColumnPropertyName(i)),
-                Width = new DataGridLength(1, DataGridLengthUnitType.Star),
+                Width = DataGridLength.Auto,
             });
         }
+
+        // Star widths are set once all columns are in, so the first one cannot take all the width.
+        foreach (var column in ResultDataGrid.Columns)
+            column.Width = new DataGridLength(1, DataGridLengthUnitType.Star);
     }
 
     private void Close_Click(object? sender, RoutedEventArgs e)
