@@ -91,8 +91,8 @@ public static class LocalizationService
             AppLanguage.German => StringTablesGerman.All,
             AppLanguage.French => StringTablesFrench.All,
             AppLanguage.Spanish => StringTablesSpanish.All,
-            AppLanguage.Italian => StringTablesItalian.All,
-            AppLanguage.Polish => StringTablesPolish.All,
+            AppLanguage.Italian => StringTableMerge.Overlay(StringTablesEnglish.All, StringTablesItalian.All),
+            AppLanguage.Polish => StringTableMerge.Overlay(StringTablesEnglish.All, StringTablesPolish.All),
             _ => StringTablesEnglish.All,
         };
 

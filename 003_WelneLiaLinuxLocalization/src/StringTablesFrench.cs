@@ -150,6 +150,7 @@ internal static class StringTablesFrench
             ["History.TimeRange.ManyDays"] = "{0} jours",
             ["History.TimeRange.Separator"] = ", ",
             ["History.TimeRange.LastComposite"] = "Dernières {0}",
+            ["History.TimeRange.RangeComposite"] = "Du {0} au {1}",
             ["History.Refresh"] = "Actualiser",
             ["History.Chart.Title"] = "Historique des mesures",
             ["History.PageTitle"] = "Historique",

@@ -150,6 +150,7 @@ internal static class StringTablesGerman
             ["History.TimeRange.ManyDays"] = "{0} Tage",
             ["History.TimeRange.Separator"] = ", ",
             ["History.TimeRange.LastComposite"] = "Letzte {0}",
+            ["History.TimeRange.RangeComposite"] = "Von {0} bis {1}",
             ["History.Refresh"] = "Aktualisieren",
             ["History.Chart.Title"] = "Messverlauf",
             ["History.PageTitle"] = "Verlauf",

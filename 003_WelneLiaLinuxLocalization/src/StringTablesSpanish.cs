@@ -150,6 +150,7 @@ internal static class StringTablesSpanish
             ["History.TimeRange.ManyDays"] = "{0} días",
             ["History.TimeRange.Separator"] = ", ",
             ["History.TimeRange.LastComposite"] = "Últimos {0}",
+            ["History.TimeRange.RangeComposite"] = "Desde {0} hasta {1}",
             ["History.Refresh"] = "Actualizar",
             ["History.Chart.Title"] = "Historial de mediciones",
             ["History.PageTitle"] = "Historial",

@@ -8,7 +8,7 @@ namespace WelneLia.Tests;
 
 /// <summary>
 /// The desktop program's services as Program builds them, over a temporary data folder and a sensor
-/// source the test sets, with settings loaded as at start.
+/// source the test sets (or this machine's, with linuxSensors), with settings loaded as at start.
 /// </summary>
 public sealed class AppHost : IDisposable
 {
@@ -16,13 +16,14 @@ public sealed class AppHost : IDisposable
     public TestSensorSource Source { get; } = new();
     public ServiceProvider Services { get; }
 
-    public AppHost()
+    public AppHost(bool linuxSensors = false)
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder.Path);
         Environment.SetEnvironmentVariable("HOME", Folder.Path);
         var services = new ServiceCollection();
         WelneLia.App.App.ConfigureServices(services);
-        services.AddSingleton<ISensorProvider>(Source);
+        if (!linuxSensors)
+            services.AddSingleton<ISensorProvider>(Source);
         Services = services.BuildServiceProvider();
         WelneLia.App.App.Services = Services;
         Get<SettingsStore>().Load();

@@ -1,3 +1,9 @@
+using System.Globalization;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using WelneLia.App.ViewModels;
+using WelneLia.Core.Configuration;
+using WelneLia.Core.Services;
 using WelneLia.Linux.Localization;
 using Xunit;
 
@@ -19,6 +25,33 @@ public class LocalizationTests
         Assert.Equal("Guardar", LocalizationService.GetString("Common.Save"));
         LocalizationService.Apply(AppLanguage.French);
         Assert.Equal("Enregistrer", LocalizationService.GetString("Common.Save"));
+        // Polish keeps its own texts, and a key it lacks shows the English text.
+        LocalizationService.Apply(AppLanguage.Polish);
+        Assert.Equal("Pakiet językowy pomocy", LocalizationService.GetString("Main.LanguagePack.Missing.Title"));
+        Assert.Equal("Clicks pass through the overlay", LocalizationService.GetString("Main.Overlay.ClickThrough"));
+    }
+
+    [AvaloniaFact]
+    public async Task After_a_switch_the_next_snapshot_names_and_formats_the_tiles_in_the_new_language()
+    {
+        using var host = new AppHost(linuxSensors: true);
+        host.Get<AppSettings>().PollIntervalSeconds = 1;
+        LocalizationService.Apply(AppLanguage.German);
+        var monitoring = host.Get<MonitoringService>();
+        var sensors = host.Get<SensorsViewModel>();
+        // The monitoring loop starts under German, as the program's does.
+        await host.PollAsync();
+        Assert.Equal("CPU gesamt – Last", sensors.FindById("cpu/load")!.Name);
+
+        LocalizationService.Apply(AppLanguage.English);
+        var before = monitoring.LastSnapshot;
+        Assert.True(SpinWait.SpinUntil(() => monitoring.LastSnapshot != before, TimeSpan.FromSeconds(5)));
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal("CPU total – load", sensors.FindById("cpu/load")!.Name);
+        var english = CultureInfo.GetCultureInfo("en-US");
+        foreach (var reading in monitoring.LastSnapshot!.Readings.Where(r => r.SensorId.EndsWith("load")))
+            Assert.Equal(reading.Value.ToString("0.#", english) + " %", sensors.FindById(reading.SensorId)!.ValueText);
     }
 
     [Fact]

@@ -23,7 +23,13 @@ public sealed partial class SensorItemViewModel : ObservableObject
         Loc.LanguageChanged += OnLanguageChanged;
     }
 
-    public SensorDefinition Definition { get; }
+    /// <summary>
+    /// Replaced by each snapshot's definition, whose names follow the language of the moment.
+    /// </summary>
+    [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(Name), nameof(Group), nameof(DisplayName))]
+    public partial SensorDefinition Definition { get; set; }
+
     public string Id => Definition.Id;
     public string Name => Definition.Name;
     public string Group => Definition.Group;

@@ -79,7 +79,7 @@ public sealed partial class SensorsViewModel : ObservableObject
         foreach (var definition in snapshot.Sensors)
         {
             // Existing items are reused so bindings and state survive across snapshots; only
-            // unseen ids get new view models.
+            // unseen ids get new view models. Every item takes the snapshot's definition.
             if (!_items.TryGetValue(definition.Id, out var item))
             {
                 item = new SensorItemViewModel(definition)
@@ -90,6 +90,7 @@ public sealed partial class SensorsViewModel : ObservableObject
                 };
                 _items[definition.Id] = item;
             }
+            item.Definition = definition;
         }
 
         foreach (var reading in snapshot.Readings)

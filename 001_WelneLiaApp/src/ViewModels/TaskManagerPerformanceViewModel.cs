@@ -15,7 +15,7 @@ namespace WelneLia.App.ViewModels;
 /// activity, read off the UI thread and applied on it. Without an activity service the sections
 /// stay empty.
 /// </summary>
-public sealed partial class TaskManagerPerformanceViewModel : ObservableObject, IDisposable
+public sealed partial class TaskManagerPerformanceViewModel : ViewModelBase, IDisposable
 {
     private readonly IPlatformActivityService? _activity;
     private readonly IAppNavigationService _navigation;
@@ -27,6 +27,7 @@ public sealed partial class TaskManagerPerformanceViewModel : ObservableObject, 
         _activity = activity;
         _navigation = navigation;
         _dispatcher = dispatcher;
+        Loc.LanguageChanged += OnLanguageChanged;
         if (activity is null)
             return;
         Apply(activity.ReadActivity());
@@ -103,6 +104,12 @@ public sealed partial class TaskManagerPerformanceViewModel : ObservableObject, 
         }
     }
 
+    private void OnLanguageChanged()
+    {
+        foreach (var model in new ViewModelBase[] { this, Cpu, Memory, Disk, Gpu, Network })
+            model.Relabel();
+    }
+
     private void Apply(PlatformActivity activity)
     {
         Cpu.Apply(activity);
@@ -112,8 +119,12 @@ public sealed partial class TaskManagerPerformanceViewModel : ObservableObject, 
         Network.Apply(activity);
     }
 
+    /// <summary>
+    /// The window closed: refreshing and relabelling stop.
+    /// </summary>
     public void Dispose()
     {
+        Loc.LanguageChanged -= OnLanguageChanged;
         _stop.Cancel();
         _stop.Dispose();
     }
@@ -124,7 +135,7 @@ public sealed partial class TaskManagerPerformanceViewModel : ObservableObject, 
     internal static string Rate(double bytesPerSecond) => ByteText.Format(bytesPerSecond) + "/s";
 }
 
-public sealed partial class TaskManagerCpuPerformanceViewModel : ObservableObject
+public sealed partial class TaskManagerCpuPerformanceViewModel : ViewModelBase
 {
     private readonly PerformanceHistoryBuffer _samples = new();
 
@@ -178,7 +189,7 @@ public sealed partial class TaskManagerCpuCoreViewModel : ObservableObject
     }
 }
 
-public sealed partial class TaskManagerMemoryPerformanceViewModel : ObservableObject
+public sealed partial class TaskManagerMemoryPerformanceViewModel : ViewModelBase
 {
     private readonly PerformanceHistoryBuffer _samples = new();
 
@@ -214,7 +225,7 @@ public sealed partial class TaskManagerMemoryPerformanceViewModel : ObservableOb
     }
 }
 
-public sealed partial class TaskManagerDiskPerformanceViewModel : ObservableObject
+public sealed partial class TaskManagerDiskPerformanceViewModel : ViewModelBase
 {
     private readonly PerformanceHistoryBuffer _samples = new();
 
@@ -261,7 +272,7 @@ public sealed partial class TaskManagerPerformanceVolumeViewModel : ObservableOb
     }
 }
 
-public sealed partial class TaskManagerGpuPerformanceViewModel : ObservableObject
+public sealed partial class TaskManagerGpuPerformanceViewModel : ViewModelBase
 {
     private readonly PerformanceHistoryBuffer _samples = new();
 
@@ -300,7 +311,7 @@ public sealed partial class TaskManagerGpuPerformanceViewModel : ObservableObjec
     }
 }
 
-public sealed partial class TaskManagerNetworkPerformanceViewModel : ObservableObject
+public sealed partial class TaskManagerNetworkPerformanceViewModel : ViewModelBase
 {
     private readonly PerformanceHistoryBuffer _samples = new(clampToPercentRange: false);
 

@@ -34,7 +34,9 @@ public sealed class LinuxSensorProvider : ISensorProvider
                 SensorId = id,
                 Value = value,
                 TimestampUtc = now,
-                DisplayValue = $"{value.ToString("0.#", CultureInfo.CurrentCulture)} {unit}"
+                // The monitoring loop keeps the culture it started with; the default is the one the
+                // last language switch applied.
+                DisplayValue = $"{value.ToString("0.#", CultureInfo.DefaultThreadCurrentCulture ?? CultureInfo.CurrentCulture)} {unit}"
             });
         }
 
