@@ -21,7 +21,8 @@ public sealed class GameOverlayService
     public bool IsVisible => _window is not null;
 
     /// <summary>
-    /// Raised on every Apply, so views of GameOverlayEnabled follow the hotkey, tray and process rule.
+    /// Raised on every Apply, so views of GameOverlayEnabled follow the hotkey, the tray and the
+    /// process rule.
     /// </summary>
     public event Action? Applying;
 

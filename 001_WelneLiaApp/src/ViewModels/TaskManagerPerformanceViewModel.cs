@@ -17,14 +17,12 @@ namespace WelneLia.App.ViewModels;
 /// </summary>
 public sealed partial class TaskManagerPerformanceViewModel : ViewModelBase, IDisposable
 {
-    private readonly IPlatformActivityService? _activity;
     private readonly IAppNavigationService _navigation;
     private readonly Dispatcher _dispatcher;
     private readonly CancellationTokenSource _stop = new();
 
     public TaskManagerPerformanceViewModel(IPlatformActivityService? activity, IAppNavigationService navigation, Dispatcher dispatcher)
     {
-        _activity = activity;
         _navigation = navigation;
         _dispatcher = dispatcher;
         Loc.LanguageChanged += OnLanguageChanged;

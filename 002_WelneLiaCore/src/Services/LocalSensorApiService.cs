@@ -116,8 +116,14 @@ public sealed class LocalSensorApiService : IDisposable
             catch (Exception ex)
             {
                 _logger.LogWarning(ex, "Local API request {Path} failed", context.Request.Url?.AbsolutePath);
-                try { context.Response.StatusCode = 500; }
-                catch (Exception) { /* The response was already sent or closed; go on with the next request. */ }
+                try
+                {
+                    context.Response.StatusCode = 500;
+                }
+                catch (Exception)
+                {
+                    // The response was already sent or closed; the loop goes on with the next request.
+                }
             }
             finally
             {

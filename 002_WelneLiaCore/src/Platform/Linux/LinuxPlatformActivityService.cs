@@ -39,18 +39,9 @@ public sealed class LinuxPlatformActivityService : IPlatformActivityService
             .Select(d => new VolumeActivity(d.Name, d.TotalSize - d.TotalFreeSpace, d.TotalSize))
             .ToList();
 
-        var adapters = new List<AdapterActivity>();
-        if (Directory.Exists("/sys/class/net"))
-        {
-            foreach (var path in Directory.EnumerateDirectories("/sys/class/net").Order(StringComparer.Ordinal))
-            {
-                var name = Path.GetFileName(path);
-                var received = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "rx_bytes"));
-                var sent = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "tx_bytes"));
-                if (name != "lo" && received is not null && sent is not null)
-                    adapters.Add(new AdapterActivity(name, _rates.Rate($"net/{name}/rx", received.Value), _rates.Rate($"net/{name}/tx", sent.Value)));
-            }
-        }
+        var adapters = LinuxProcFs.ReadNetworkCounters()
+            .Select(net => new AdapterActivity(net.Name, _rates.Rate($"net/{net.Name}/rx", net.Received), _rates.Rate($"net/{net.Name}/tx", net.Sent)))
+            .ToList();
 
         return new PlatformActivity(
             loads.Count > 0 ? loads[0] : 0,

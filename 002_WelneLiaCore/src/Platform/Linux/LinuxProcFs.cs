@@ -121,6 +121,23 @@ internal static class LinuxProcFs
     public static long? ReadLong(string path) =>
         long.TryParse(ReadText(path), NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : null;
 
+    /// <summary>
+    /// The network interfaces but the loopback, with the bytes each received and sent so far.
+    /// </summary>
+    public static IEnumerable<(string Name, long Received, long Sent)> ReadNetworkCounters()
+    {
+        if (!Directory.Exists("/sys/class/net"))
+            yield break;
+        foreach (var path in Directory.EnumerateDirectories("/sys/class/net").Order(StringComparer.Ordinal))
+        {
+            var name = Path.GetFileName(path);
+            var received = ReadLong(Path.Combine(path, "statistics", "rx_bytes"));
+            var sent = ReadLong(Path.Combine(path, "statistics", "tx_bytes"));
+            if (name != "lo" && received is not null && sent is not null)
+                yield return (name, received.Value, sent.Value);
+        }
+    }
+
     public static string ReadCpuModel()
     {
         foreach (var line in File.ReadLines("/proc/cpuinfo"))

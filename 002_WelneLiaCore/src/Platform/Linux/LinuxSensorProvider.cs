@@ -93,21 +93,12 @@ public sealed class LinuxSensorProvider : ISensorProvider
 
     private static void ReadNetwork(Action<string, string, string, string, HardwareCategory, double> add, Func<string, long, double> rate)
     {
-        if (!Directory.Exists("/sys/class/net"))
-            return;
-        foreach (var path in Directory.EnumerateDirectories("/sys/class/net").Order(StringComparer.Ordinal))
+        foreach (var (name, received, sent) in LinuxProcFs.ReadNetworkCounters())
         {
-            var name = Path.GetFileName(path);
-            if (name == "lo")
-                continue;
-            var received = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "rx_bytes"));
-            var sent = LinuxProcFs.ReadLong(Path.Combine(path, "statistics", "tx_bytes"));
-            if (received is null || sent is null)
-                continue;
             add($"net/{name}/rx", Loc.Get("Main.Sensors.Name.Network.ReceiveRate"), name, "KB/s", HardwareCategory.Network,
-                rate($"net/{name}/rx", received.Value) / 1024);
+                rate($"net/{name}/rx", received) / 1024);
             add($"net/{name}/tx", Loc.Get("Main.Sensors.Name.Network.TransmitRate"), name, "KB/s", HardwareCategory.Network,
-                rate($"net/{name}/tx", sent.Value) / 1024);
+                rate($"net/{name}/tx", sent) / 1024);
         }
     }
 
