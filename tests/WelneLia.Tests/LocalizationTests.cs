@@ -44,14 +44,22 @@ public class LocalizationTests
         Assert.Equal("CPU gesamt – Last", sensors.FindById("cpu/load")!.Name);
 
         LocalizationService.Apply(AppLanguage.English);
-        var before = monitoring.LastSnapshot;
-        Assert.True(SpinWait.SpinUntil(() => monitoring.LastSnapshot != before, TimeSpan.FromSeconds(5)));
+        // A cycle of the loop may be reading under German already; the one after it starts after
+        // the switch.
+        var cycles = 0;
+        monitoring.SnapshotUpdated += _ => Interlocked.Increment(ref cycles);
+        Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref cycles) >= 2, TimeSpan.FromSeconds(5)));
+        monitoring.SetMonitoringEnabled(false);
         Dispatcher.UIThread.RunJobs();
 
         Assert.Equal("CPU total – load", sensors.FindById("cpu/load")!.Name);
         var english = CultureInfo.GetCultureInfo("en-US");
-        foreach (var reading in monitoring.LastSnapshot!.Readings.Where(r => r.SensorId.EndsWith("load")))
-            Assert.Equal(reading.Value.ToString("0.#", english) + " %", sensors.FindById(reading.SensorId)!.ValueText);
+        var snapshot = monitoring.LastSnapshot!;
+        foreach (var sensor in snapshot.Sensors)
+        {
+            var value = snapshot.Readings.Single(r => r.SensorId == sensor.Id).Value;
+            Assert.Equal($"{value.ToString("0.#", english)} {sensor.Unit}", sensors.FindById(sensor.Id)!.ValueText);
+        }
     }
 
     [Fact]
