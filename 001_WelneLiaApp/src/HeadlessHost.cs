@@ -10,7 +10,7 @@ public static class HeadlessHost
 {
     public static async Task RunAsync(string[] args)
     {
-        var host = Host.CreateDefaultBuilder(args)
+        using var host = Host.CreateDefaultBuilder(args)
             .ConfigureServices(services =>
             {
                 // Reuses the desktop app's service registrations so headless mode runs the same
@@ -20,16 +20,7 @@ public static class HeadlessHost
             })
             .Build();
 
-        await App.StartBackgroundServicesAsync(host.Services).ConfigureAwait(false);
-
-        var api = host.Services.GetRequiredService<LocalSensorApiService>();
-        var settings = host.Services.GetRequiredService<AppSettings>();
-        var logger = host.Services.GetRequiredService<ILoggerFactory>().CreateLogger("Headless");
-
-        logger.LogInformation("WelneLia Linux headless mode");
-        logger.LogInformation("API port {Port}, remote={Remote}", settings.LocalApiPort, api.Settings.RemoteAccessEnabled);
-        logger.LogInformation("Endpoints: /api/health /api/sensors /api/quicklook /api/companion /api/alerts /api/history/{{id}}");
-
+        // Set up before the API answers, so a Ctrl+C right after its first answer is handled too.
         var tcs = new TaskCompletionSource();
         Console.CancelKeyPress += (_, e) =>
         {
@@ -41,6 +32,16 @@ public static class HeadlessHost
             tcs.TrySetResult();
         };
         AppDomain.CurrentDomain.ProcessExit += (_, _) => tcs.TrySetResult();
+
+        await App.StartBackgroundServicesAsync(host.Services).ConfigureAwait(false);
+
+        var api = host.Services.GetRequiredService<LocalSensorApiService>();
+        var settings = host.Services.GetRequiredService<AppSettings>();
+        var logger = host.Services.GetRequiredService<ILoggerFactory>().CreateLogger("Headless");
+
+        logger.LogInformation("WelneLia Linux headless mode");
+        logger.LogInformation("API port {Port}, remote={Remote}", settings.LocalApiPort, api.Settings.RemoteAccessEnabled);
+        logger.LogInformation("Endpoints: /api/health /api/sensors /api/quicklook /api/companion /api/alerts /api/history/{{id}}");
 
         await tcs.Task.ConfigureAwait(false);
         api.Stop();
