@@ -105,7 +105,7 @@ public class CoreTests
         double Value(string id) => snapshot.Readings.Single(r => r.SensorId == id).Value;
 
         Assert.InRange(Value("cpu/load"), 0, 100);
-        Assert.Equal(Environment.ProcessorCount, snapshot.Sensors.Count(s => s.Id.StartsWith("cpu/load/")));
+        Assert.Equal(CpuLinesInProcStat(), snapshot.Sensors.Count(s => s.Id.StartsWith("cpu/load/")));
         Assert.InRange(Value("memory/load"), 0.1, 100);
         Assert.True(Value("memory/available") > 0);
         Assert.All(snapshot.Sensors, s => Assert.Contains(snapshot.Readings, r => r.SensorId == s.Id));
@@ -143,6 +143,13 @@ public class CoreTests
         keepAwake.Apply(enabled: false, preventLock: true);
         Assert.True(SpinWait.SpinUntil(() => !InhibitorHeld(), TimeSpan.FromSeconds(5)));
     }
+
+    /// <summary>
+    /// The cores /proc/stat lists, which a CPU quota or affinity does not narrow as it does
+    /// Environment.ProcessorCount.
+    /// </summary>
+    internal static int CpuLinesInProcStat() =>
+        File.ReadLines("/proc/stat").Count(line => line.StartsWith("cpu") && char.IsDigit(line[3]));
 
     /// <summary>
     /// The held command waits for this process, so it is found by that argument.

@@ -34,7 +34,7 @@ public class TaskManagerTests
 
         var cores = window.GetVisualDescendants().OfType<ItemsControl>().Single(i => i.ItemsSource == model.Cpu.CpuCores);
         window.UpdateLayout();
-        Assert.Equal(Environment.ProcessorCount, cores.GetRealizedContainers().Count());
+        Assert.Equal(CoreTests.CpuLinesInProcStat(), cores.GetRealizedContainers().Count());
         Assert.Matches(@"^\d+([.,]\d)? %$", model.Cpu.CpuUsageText);
         Assert.Contains(model.Cpu.CpuUsageText, Texts(window));
 
