@@ -17,8 +17,7 @@ public sealed partial class SettingsViewModel : ViewModelBase
 {
     public SettingsViewModel()
     {
-        // Every label is read from the string tables, so a new language re-reads them all.
-        WelneLia.Core.Localization.Loc.LanguageChanged += () => OnPropertyChanged(string.Empty);
+        WelneLia.Core.Localization.Loc.LanguageChanged += Relabel;
         AppSettings.Overlay.Applying += () => GameOverlayEnabled = AppSettings.GameOverlayEnabled;
         // Only the neutral part of the culture name is kept, so "de-AT" becomes "de" and can match
         // a pack code. An invariant culture gives an empty name, which simply finds no pack.
