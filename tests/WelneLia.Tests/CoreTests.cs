@@ -123,12 +123,19 @@ public class CoreTests
     public async Task The_system_report_is_saved_as_html_naming_this_host()
     {
         using var host = new CoreHost();
+        // A busy process is among the top processes; the report names it without its arguments.
+        using var busy = System.Diagnostics.Process.Start("sh", ["-c", "while :; do :; done", "report-argument"]);
+        await Task.Delay(500);
 
-        var path = await host.Get<SystemReportService>().SaveReportAsync(host.Folder.Path);
+        string path;
+        try { path = await host.Get<SystemReportService>().SaveReportAsync(host.Folder.Path); }
+        finally { busy.Kill(); }
 
         var html = await File.ReadAllTextAsync(path);
         Assert.StartsWith("<!DOCTYPE html>", html);
         Assert.Contains(File.ReadAllText("/proc/sys/kernel/hostname").Trim(), html);
+        Assert.Contains($"<td>{busy.Id}</td>\n<td>sh</td>", html.ReplaceLineEndings("\n"));
+        Assert.DoesNotContain("report-argument", html);
     }
 
     [Fact]
@@ -262,6 +269,7 @@ public class CoreTests
         Assert.Equal(SensorSeverity.Normal, threshold.Evaluate(78, SensorSeverity.Normal));
 
         var fan = new SensorThreshold("Fan", 400, 200, lowerIsWorse: true) { WarningHysteresis = 50 };
+        Assert.Equal(500, fan.CarefulValue);
         Assert.Equal(SensorSeverity.Warning, fan.Evaluate(440, SensorSeverity.Warning));
         Assert.Equal(SensorSeverity.Normal, fan.Evaluate(451, SensorSeverity.Warning));
     }

@@ -41,7 +41,7 @@ public sealed class SensorThreshold
     /// <summary>Ohne Override: liegt um die halbe Spanne Warn→Kritisch vor der Warngrenze.</summary>
     internal static double DeriveDefaultCareful(double warning, double critical, bool lowerIsWorse) =>
         lowerIsWorse
-            ? warning + (critical - warning) * 0.5
+            ? warning + (warning - critical) * 0.5
             : warning - (critical - warning) * 0.5;
 
     /// <summary>

@@ -117,9 +117,8 @@ public sealed class LinuxGpuInfoService
         if (!Directory.Exists(root))
             yield break;
 
-        // Matches connector entries like "card0-HDMI-A-1" too; these usually lack device names and
-        // fall back to the directory name.
-        foreach (var card in Directory.EnumerateDirectories(root, "card*"))
+        // Connector entries like "card0-HDMI-A-1" sit beside the cards and are skipped.
+        foreach (var card in Directory.EnumerateDirectories(root, "card*").Where(d => !Path.GetFileName(d).Contains('-')))
         {
             var name = ReadText(Path.Combine(card, "device", "product_name"))
                 ?? ReadText(Path.Combine(card, "device", "name"))

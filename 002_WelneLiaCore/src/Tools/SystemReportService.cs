@@ -99,7 +99,7 @@ public sealed class SystemReportService
             // PID is an integer and needs no encoding; every text field from providers is
             // HTML-encoded.
             sb.AppendLine($"<td>{proc.Pid}</td>");
-            sb.AppendLine($"<td>{WebUtility.HtmlEncode(proc.CommandLine)}</td>");
+            sb.AppendLine($"<td>{WebUtility.HtmlEncode(proc.Name)}</td>");
             sb.AppendLine($"<td>{WebUtility.HtmlEncode(proc.MemoryDisplay)}</td>");
             sb.AppendLine($"<td>{WebUtility.HtmlEncode(proc.CpuDisplay)}</td>");
             sb.AppendLine("</tr>");

@@ -7,7 +7,7 @@ namespace WelneLia.Platform.Linux;
 
 /// <summary>
 /// Processes from /proc/[pid]. CPU is the share of one core a process used on average since it
-/// started, as ps shows it; memory is its resident set.
+/// started, as ps shows it; memory is its resident set; the name is the one in its stat file.
 /// </summary>
 public sealed class LinuxProcessProvider : IProcessProvider
 {
@@ -30,10 +30,8 @@ public sealed class LinuxProcessProvider : IProcessProvider
             var cpu = runSeconds > 0 ? 100 * cpuSeconds / runSeconds : 0;
             var residentBytes = long.Parse(fields[21], CultureInfo.InvariantCulture) * Environment.SystemPageSize;
 
-            var commandLine = LinuxProcFs.ReadText(Path.Combine(dir, "cmdline"))?.Replace('\0', ' ').Trim();
-            if (string.IsNullOrEmpty(commandLine))
-                commandLine = stat[(stat.IndexOf('(') + 1)..stat.LastIndexOf(')')];
-            processes.Add((new ProcessEntry(pid, commandLine, ByteText.Format(residentBytes), $"{cpu:0.0} %"), cpu));
+            var name = stat[(stat.IndexOf('(') + 1)..stat.LastIndexOf(')')];
+            processes.Add((new ProcessEntry(pid, name, ByteText.Format(residentBytes), $"{cpu:0.0} %"), cpu));
         }
 
         return processes.OrderByDescending(p => p.Cpu).Take(count).Select(p => p.Entry).ToList();
