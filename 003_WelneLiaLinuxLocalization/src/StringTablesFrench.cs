@@ -82,6 +82,7 @@ internal static class StringTablesFrench
             ["Main.Sensors.Context.ExpandAllGroups"] = "Développer tous les groupes",
             ["Main.Sensors.Context.CollapseAllGroups"] = "Réduire tous les groupes",
             ["Main.Sensors.Search.Placeholder"] = "Rechercher des capteurs par nom, matériel ou type…",
+            ["Main.SearchEmpty.SearchOnly"] = "Aucun capteur ne correspond à « {0} ». Essayez un autre terme ou activez les capteurs inactifs.",
             ["Main.Sensors.Tile.ToolTip.MinMax"] = "Min : {0} {2} · Max : {1} {2}",
             ["Main.Settings.Language.Automatic"] = "Automatique (langue du système)",
             ["Main.Sensors.Monitoring.Pause"] = "Suspendre la surveillance",

@@ -82,6 +82,7 @@ internal static class StringTablesGerman
             ["Main.Sensors.Context.ExpandAllGroups"] = "Alle Gruppen ausklappen",
             ["Main.Sensors.Context.CollapseAllGroups"] = "Alle Gruppen einklappen",
             ["Main.Sensors.Search.Placeholder"] = "Sensoren nach Name, Hardware oder Typ suchen…",
+            ["Main.SearchEmpty.SearchOnly"] = "Keine Sensoren passen zu \"{0}\". Versuchen Sie einen anderen Begriff oder aktivieren Sie inaktive Sensoren.",
             ["Main.Sensors.Tile.ToolTip.MinMax"] = "Min: {0} {2} · Max: {1} {2}",
             ["Main.Settings.Language.Automatic"] = "Automatisch (Systemsprache)",
             ["Main.Sensors.Monitoring.Pause"] = "Überwachung pausieren",

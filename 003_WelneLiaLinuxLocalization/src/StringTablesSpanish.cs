@@ -82,6 +82,7 @@ internal static class StringTablesSpanish
             ["Main.Sensors.Context.ExpandAllGroups"] = "Expandir todos los grupos",
             ["Main.Sensors.Context.CollapseAllGroups"] = "Contraer todos los grupos",
             ["Main.Sensors.Search.Placeholder"] = "Buscar sensores por nombre, hardware o tipo…",
+            ["Main.SearchEmpty.SearchOnly"] = "Ningún sensor coincide con \"{0}\". Pruebe otro término o active los sensores inactivos.",
             ["Main.Sensors.Tile.ToolTip.MinMax"] = "Mín: {0} {2} · Máx: {1} {2}",
             ["Main.Settings.Language.Automatic"] = "Automático (idioma del sistema)",
             ["Main.Sensors.Monitoring.Pause"] = "Pausar la supervisión",

@@ -43,7 +43,7 @@ public sealed partial class DashboardSensorsViewModel : ObservableObject
 
     public string SearchPlaceholder => Loc.Get("Main.Sensors.Search.Placeholder");
     public string SearchEmptyTitle => "Keine Treffer";
-    public string SearchEmptyText => Loc.Get("Main.Sensors.Search.Placeholder");
+    public string SearchEmptyText => Loc.Format("Main.SearchEmpty.SearchOnly", SensorSearchText.Trim());
     public string ExpandAllLabel => Loc.Get("Main.Groups.ExpandAll");
     public string CollapseAllLabel => Loc.Get("Main.Groups.CollapseAll");
     public string ExpandAllGroupsMenuLabel => Loc.Get("Main.Sensors.Context.ExpandAllGroups");
@@ -215,6 +215,7 @@ public sealed partial class DashboardSensorsViewModel : ObservableObject
         // The empty state appears only for a search. Filters alone that match nothing leave it
         // hidden.
         ShowSearchEmptyState = !string.IsNullOrWhiteSpace(search) && SensorGroups.Count == 0;
+        OnPropertyChanged(nameof(SearchEmptyText));
     }
 
     private void UpdateCounts(IEnumerable<SensorItemViewModel> items)
