@@ -1824,7 +1824,7 @@ internal static class StringTablesItalian
         { "Hub.Language.French", "Français" },
         { "Hub.Language.German", "Deutsch" },
         { "Hub.Language.Italian", "Italiano" },
-        { "Hub.Language.PackHint", "Altre lingue UI: inserire hub-strings.json in %AppData%\\\\WelneLia\\\\Hub\\\\language-packs\\\\{code}\\\\" },
+        { "Hub.Language.PackHint", "Altre lingue UI: inserire hub-strings.json in %AppData%\\WelneLia\\Hub\\language-packs\\{code}\\" },
         { "Hub.Language.Polish", "Polski" },
         { "Hub.Language.Spanish", "Español" },
         { "Hub.LanguagePack.Cancelled", "Download annullato." },

@@ -2490,7 +2490,7 @@ internal static class StringTablesEnglish
         ["Hub.Language.French"] = "Français",
         ["Hub.Language.German"] = "Deutsch",
         ["Hub.Language.Italian"] = "Italiano",
-        ["Hub.Language.PackHint"] = "Extra UI languages: place hub-strings.json under %AppData%\\\\WelneLia\\\\Hub\\\\language-packs\\\\{code}\\\\",
+        ["Hub.Language.PackHint"] = "Extra UI languages: place hub-strings.json under %AppData%\\WelneLia\\Hub\\language-packs\\{code}\\",
         ["Hub.Language.Polish"] = "Polski",
         ["Hub.Language.Spanish"] = "Español",
         ["Hub.LanguagePack.Cancelled"] = "Download cancelled.",

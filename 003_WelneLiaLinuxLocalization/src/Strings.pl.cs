@@ -1834,7 +1834,7 @@ internal static class StringTablesPolish
         ["Hub.Language.French"] = "Français",
         ["Hub.Language.German"] = "Deutsch",
         ["Hub.Language.Italian"] = "Italiano",
-        ["Hub.Language.PackHint"] = "Dodatkowe jÄ™zyki UI: umieÅ›Ä‡ hub-strings.json w %AppData%\\\\WelneLia\\\\Hub\\\\language-packs\\\\{code}\\\\",
+        ["Hub.Language.PackHint"] = "Dodatkowe jÄ™zyki UI: umieÅ›Ä‡ hub-strings.json w %AppData%\\WelneLia\\Hub\\language-packs\\{code}\\",
         ["Hub.Language.Polish"] = "Polski",
         ["Hub.Language.Spanish"] = "Español",
         ["Hub.LanguagePack.Cancelled"] = "Pobieranie anulowane.",
