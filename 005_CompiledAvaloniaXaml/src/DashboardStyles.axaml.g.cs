@@ -221,12 +221,12 @@ public partial class CompiledThemes
             new Setter(TemplatedControl.FontSizeProperty, 13d),
             new Setter(TextBox.VerticalContentAlignmentProperty, VerticalAlignment.Center));
 
+        Add(Selectors.Class(Classed(typeof(TextBox), "searchTextBox"), ":pointerover"),
+            new Setter(TemplatedControl.BorderBrushProperty, Resource("ControlFocusBrush")));
+
         Add(Selectors.Class(Classed(typeof(TextBox), "searchTextBox"), ":focus"),
             new Setter(TemplatedControl.BorderBrushProperty, Resource("AccentBrush")),
             new Setter(TemplatedControl.BackgroundProperty, Resource("SurfaceElevatedBrush")));
-
-        Add(Selectors.Class(Classed(typeof(TextBox), "searchTextBox"), ":pointerover"),
-            new Setter(TemplatedControl.BorderBrushProperty, Resource("ControlFocusBrush")));
 
         Add(Classed(typeof(Button), "searchClearButton"),
             new Setter(StyledElement.ThemeProperty, Resource("NeonFilterChipButton")),
