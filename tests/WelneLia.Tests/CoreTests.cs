@@ -134,7 +134,7 @@ public class CoreTests
         var html = await File.ReadAllTextAsync(path);
         Assert.StartsWith("<!DOCTYPE html>", html);
         Assert.Contains(File.ReadAllText("/proc/sys/kernel/hostname").Trim(), html);
-        Assert.Contains($"<td>{busy.Id}</td>\n<td>sh</td>", html.ReplaceLineEndings("\n"));
+        Assert.Contains($"<td>{busy.Id}</td>\n<td>sh</td>", html);
         Assert.DoesNotContain("report-argument", html);
     }
 
