@@ -18,7 +18,7 @@ public partial class ToolsView : UserControl
         InitializeComponent();
         // The lists take their rows from the builders of this view.
         ThresholdList.ItemTemplate = new FuncDataTemplate<ThresholdRuleViewModel>((_, _) => BuildThresholdRow());
-        AlertHistoryList.ItemTemplate = new FuncDataTemplate<AlertHistoryRowViewModel>((_, _) => (Control)XamlClosure_2.Build_9(null!));
+        AlertHistoryList.ItemTemplate = new FuncDataTemplate<AlertHistoryRowViewModel>((_, _) => BuildAlertHistoryRow(null));
         CpuInfoPanels.ItemTemplate = InfoPanelTemplate();
         GpuInfoPanels.ItemTemplate = InfoPanelTemplate();
         DnsList.ItemTemplate = new FuncDataTemplate<DnsResultRow>((_, _) => BuildShortInfoRow("Type", "Value"));
@@ -38,15 +38,6 @@ public partial class ToolsView : UserControl
                 ItemTemplate = new FuncDataTemplate<KeyValuePair<string, string>>((_, _) => BuildInfoRow("Key", "Value")),
             },
         });
-
-    private partial class XamlClosure_2
-    {
-        /// <summary>
-        /// The alert rows are built outside any markup, so their context has no outer provider.
-        /// </summary>
-        private static CompiledAvaloniaXaml.XamlIlContext.Context<ToolsView> CreateContext(IServiceProvider? serviceProvider) =>
-            new(serviceProvider);
-    }
 
     /// <summary>
     /// Double-tap on any row in the Compression Entries list: fire

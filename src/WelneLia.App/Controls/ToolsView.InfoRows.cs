@@ -1,9 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
-using Avalonia.Interactivity;
 using Avalonia.Media;
-using WelneLia.App.ViewModels;
 
 namespace WelneLia.App.Controls;
 

@@ -1,16 +1,12 @@
-using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
-using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using WelneLia.App.Controls;
 using WelneLia.App.ViewModels;
-using WelneLia.Core.Services;
-using WelneLia.Platform.Abstractions;
 
 namespace WelneLia.App;
 

@@ -1,11 +1,7 @@
-using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
-using Avalonia.Interactivity;
-using Avalonia.Markup.Xaml;
-using Avalonia.Markup.Xaml.MarkupExtensions;
 using WelneLia.App.Controls;
 using WelneLia.App.ViewModels;
 
@@ -13,19 +9,6 @@ namespace WelneLia.App;
 
 public partial class TaskManagerPerformanceWindow : Window
 {
-    private TaskManagerPerformanceViewModel? addedDataContext;
-
-    private void OnOpened(object? sender, EventArgs e)
-    {
-        // The shared model is assigned only once the window opens, so every path bound below
-        // resolves against it; before that the bindings have no source.
-        DataContext = MainWindow.TaskManagerPerformanceModel;
-    }
-
-    private void OnDataContextPropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
-    {
-    }
-
     /// <summary>
     /// All bindings here use string paths against the inherited DataContext, so the panel only
     /// shows values once it is placed under an element whose DataContext has those properties.

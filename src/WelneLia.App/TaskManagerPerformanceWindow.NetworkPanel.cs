@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
-using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using WelneLia.App.Controls;
 using WelneLia.App.ViewModels;
@@ -68,7 +67,7 @@ public partial class TaskManagerPerformanceWindow : Window
         adapterList.Bind(ItemsControl.ItemsSourceProperty, new Binding("Adapters"));
         // Only items of that view-model type match this template; the factory ignores its
         // arguments and builds a fresh control for each item.
-        adapterList.ItemTemplate = new FuncDataTemplate<TaskManagerPerformanceAdapterViewModel>((_, _) => (Control)XamlClosure_5.Build_10(null));
+        adapterList.ItemTemplate = new FuncDataTemplate<TaskManagerPerformanceAdapterViewModel>((_, _) => BuildAdapterCard());
         adapterScroller.Content = adapterList;
 
         return root;

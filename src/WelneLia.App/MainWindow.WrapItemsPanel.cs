@@ -1,9 +1,4 @@
-using System.Text.Json;
 using Avalonia.Controls;
-using Avalonia.Interactivity;
-using Microsoft.Extensions.DependencyInjection;
-using WelneLia.Platform.Abstractions;
-using WelneLia.SqlAdmin;
 using Avalonia.Controls.Templates;
 
 namespace WelneLia.App;

@@ -1,12 +1,7 @@
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Layout;
-using Avalonia.Threading;
-using Microsoft.Extensions.Logging;
-using WelneLia.Core.Configuration;
 
 namespace WelneLia.App.Controls
 {

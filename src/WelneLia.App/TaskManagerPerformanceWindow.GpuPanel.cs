@@ -1,29 +1,24 @@
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Controls.Shapes;
 using Avalonia.Data;
-using Avalonia.Layout;
-using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using WelneLia.App.Controls;
 
 namespace WelneLia.App;
 
 /// <summary>
-/// Detail window shown when the user clicks a Task Manager performance tile.
-/// The detail pane stacks the utilization card, a sparkline chart card,
-/// two configuration fields side by side and a summary metric.
-/// All controls bind to a TaskManagerDetailVM
-/// created and owned by TaskManagerPerformanceView.
+/// The GPU section of the Task Manager performance window: the utilization card, a sparkline
+/// chart card, two fields side by side and a summary metric. All controls bind to the
+/// TaskManagerGpuPerformanceViewModel the section shows.
 /// </summary>
 public partial class TaskManagerPerformanceWindow : Window
 {
     /// <summary>
-    /// Builds the detail pane in code as a vertical stack: utilization card, chart card, two-column
+    /// Builds the GPU pane in code as a vertical stack: utilization card, chart card, two-column
     /// field grid, summary metric. Every binding is by property name against the inherited
     /// DataContext, so a renamed view model property fails silently instead of at compile time.
     /// </summary>
-    private static Control BuildDetailContent()
+    private static Control BuildGpuPerformancePanel()
     {
         var root = new StackPanel { Spacing = 10 };
 
