@@ -1,4 +1,3 @@
-using System;
 using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
@@ -7,7 +6,6 @@ using WelneLia.App.ViewModels;
 using WelneLia.Core.Configuration;
 using WelneLia.Core.Data;
 using WelneLia.Core.Services;
-using WelneLia.Platform.Abstractions;
 using WelneLia.Platform.Linux;
 
 namespace WelneLia.App;
@@ -38,32 +36,31 @@ public class App : Application
 
     internal static void ConfigureServices(IServiceCollection services) => AppServiceCollectionExtensions.AddWelneLiaApp(services);
 
-    internal static async System.Threading.Tasks.Task StartBackgroundServicesAsync(IServiceProvider services)
+    internal static async Task StartBackgroundServicesAsync(IServiceProvider services)
     {
         var settingsStore = services.GetRequiredService<SettingsStore>();
         // Runs before any AppSettings value below is read.
         settingsStore.Load();
 
         var monitoring = services.GetRequiredService<MonitoringService>();
-        var ui = services.GetRequiredService<AppSettings>();
+        var settings = services.GetRequiredService<AppSettings>();
         // The enabled flag is set before StartAsync, not after it.
-        monitoring.SetMonitoringEnabled(ui.MonitoringEnabled);
+        monitoring.SetMonitoringEnabled(settings.MonitoringEnabled);
         // ConfigureAwait(false) means the remaining steps may run off the UI thread.
         await monitoring.StartAsync().ConfigureAwait(false);
 
         var apiStore = services.GetRequiredService<LocalApiSettingsStore>();
-        var ui2 = services.GetRequiredService<AppSettings>();
         var api = apiStore.Load();
         // A port of zero or less keeps the stored API port; a positive one overrides it.
-        if (ui2.LocalApiPort > 0)
-            api.Port = ui2.LocalApiPort;
+        if (settings.LocalApiPort > 0)
+            api.Port = settings.LocalApiPort;
         // The merged settings are written back before the API service starts.
         apiStore.Save(api);
         services.GetRequiredService<LocalSensorApiService>().Start();
 
         // Apply Aktivhalter from persisted settings
-        var lk = services.GetRequiredService<WelneLia.Platform.Linux.LinuxKeepAwakeService>();
-        lk.Apply(ui2.AktivhalterEnabled, ui2.AktivhalterPreventLock);
+        var keepAwake = services.GetRequiredService<LinuxKeepAwakeService>();
+        keepAwake.Apply(settings.AktivhalterEnabled, settings.AktivhalterPreventLock);
 
         services.GetRequiredService<LicenseService>().InitializeFromDatabase(services.GetRequiredService<DatabaseService>());
 

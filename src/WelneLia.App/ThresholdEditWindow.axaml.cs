@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Interactivity;
 using WelneLia.App.ViewModels;
 
 namespace WelneLia.App;
@@ -11,12 +12,12 @@ public partial class ThresholdEditWindow : Window
         DataContext = viewModel;
     }
 
-    private void Cancel_Click(object? sender, global::Avalonia.Interactivity.RoutedEventArgs e)
+    private void Cancel_Click(object? sender, RoutedEventArgs e)
     {
         Close(false);
     }
 
-    private void Save_Click(object? sender, global::Avalonia.Interactivity.RoutedEventArgs e)
+    private void Save_Click(object? sender, RoutedEventArgs e)
     {
         Close(true);
     }

@@ -143,11 +143,11 @@ public sealed partial class DashboardSensorsViewModel : ObservableObject
 
         // If any sensor in the group is still monitored, the whole group is paused. Only a fully
         // paused group is resumed. Example: 3 sensors with 1 monitored means all 3 get paused.
-        var allPaused = group.Sensors.Any(s => s.IsMonitoringEnabled);
-        _pausedSensors.SetPausedBatch(group.Sensors.Select(s => s.Id), allPaused);
+        var pause = group.Sensors.Any(s => s.IsMonitoringEnabled);
+        _pausedSensors.SetPausedBatch(group.Sensors.Select(s => s.Id), pause);
 
         foreach (var sensor in group.Sensors)
-            sensor.IsMonitoringEnabled = !allPaused;
+            sensor.IsMonitoringEnabled = !pause;
     }
 
     [RelayCommand]

@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
+using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using WelneLia.Core.Data;
@@ -111,7 +111,7 @@ public sealed partial class HistoryViewModel : ObservableObject
         // The sensor list is rebuilt on the UI thread because SensorOptions is an
         // ObservableCollection bound to the view.
         _monitoring.SnapshotUpdated += _ =>
-            Avalonia.Threading.Dispatcher.UIThread.Post(RefreshSensorList);
+            Dispatcher.UIThread.Post(RefreshSensorList);
 
         RefreshSensorList();
         UpdateTimeRangePreview();

@@ -1,10 +1,9 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using System.Linq;
-using Avalonia.Styling;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using WelneLia.Core;
+using WelneLia.Core.Localization;
 using Resource = WelneLia.App.Resources.Resource;
 
 namespace WelneLia.App.ViewModels;
@@ -17,7 +16,7 @@ public sealed partial class SettingsViewModel : ViewModelBase
 {
     public SettingsViewModel()
     {
-        WelneLia.Core.Localization.Loc.LanguageChanged += Relabel;
+        Loc.LanguageChanged += Relabel;
         AppSettings.Overlay.Applying += () => GameOverlayEnabled = AppSettings.GameOverlayEnabled;
         // Only the neutral part of the culture name is kept, so "de-AT" becomes "de" and can match
         // a pack code. An invariant culture gives an empty name, which simply finds no pack.
@@ -51,7 +50,7 @@ public sealed partial class SettingsViewModel : ViewModelBase
     /// Evaluated on every read and never re-raised, so a bound view shows the value from when it
     /// first read the property.
     /// </summary>
-    public string ProcessInfo => WelneLia.Core.HardwareExporter.BestResult().LastStatusMessage;
+    public string ProcessInfo => HardwareExporter.BestResult().LastStatusMessage;
 
     /// <summary>
     /// Initialised as null! because the constructor always assigns a value before the object is
@@ -200,12 +199,12 @@ public sealed partial class SettingsViewModel : ViewModelBase
 
         // The detail text always starts with the summary line; the exporter's detail and last
         // status are appended only when they contain visible characters, each on its own line.
-        var lines = new System.Collections.Generic.List<string> { line };
-        var r = WelneLia.Core.HardwareExporter.BestResult();
-        if (!string.IsNullOrWhiteSpace(r.Detail))
-            lines.Add(r.Detail);
-        if (!string.IsNullOrWhiteSpace(r.LastStatusMessage))
-            lines.Add(r.LastStatusMessage);
+        var lines = new List<string> { line };
+        var result = HardwareExporter.BestResult();
+        if (!string.IsNullOrWhiteSpace(result.Detail))
+            lines.Add(result.Detail);
+        if (!string.IsNullOrWhiteSpace(result.LastStatusMessage))
+            lines.Add(result.LastStatusMessage);
 
         HardwareDetailText = string.Join("\n", lines);
     }

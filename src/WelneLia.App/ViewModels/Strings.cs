@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using WelneLia.Core.Configuration;
 using WelneLia.Core.Localization;
 
 namespace WelneLia.App.ViewModels;
@@ -61,5 +62,5 @@ public static class StringsExtensions
     /// Applies the saved language again, so every Loc.LanguageChanged subscriber refreshes.
     /// </summary>
     public static void ReapplyLocalization() =>
-        Loc.Culture = App.Services!.GetRequiredService<WelneLia.Core.Configuration.AppSettings>().Language;
+        Loc.Culture = App.Services!.GetRequiredService<AppSettings>().Language;
 }

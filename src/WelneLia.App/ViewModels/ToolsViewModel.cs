@@ -181,7 +181,7 @@ public sealed partial class ToolsViewModel : ObservableObject
     public string CountLabel => Loc.Get("ServerTools.Ping.CountLabel");
     public string DnsTitle => Loc.Get("ServerTools.Dns.Title");
     public string ResolveLabel => Loc.Get("ServerTools.Dns.Resolve");
-    public ObservableCollection<Core.Tools.DnsResultRow> DnsRows { get; } = [];
+    public ObservableCollection<DnsResultRow> DnsRows { get; } = [];
 
     [ObservableProperty] private string _serverHost = "localhost";
     [ObservableProperty] private int _pingCount = 4;

@@ -7,7 +7,7 @@ namespace WelneLia.App.Views;
 
 public partial class SqlAdminWindow : Window
 {
-    private readonly SqlAdminViewModel _viewModel = null!;
+    private readonly SqlAdminViewModel _viewModel;
 
     public SqlAdminWindow(SqlAdminViewModel viewModel)
     {
