@@ -11,9 +11,9 @@ public sealed class AppSettings
     public int PollIntervalSeconds { get; set; } = 5;
     public bool ShowInactiveSensors { get; set; }
     /// <summary>
-    /// Same default as LocalApiSettings.DefaultPort, but the two values are kept separately.
+    /// Starts at LocalApiSettings.DefaultPort, but is kept apart from the API's own settings.
     /// </summary>
-    public int LocalApiPort { get; set; } = 8765;
+    public int LocalApiPort { get; set; } = LocalApiSettings.DefaultPort;
     public int HistoryRetentionDays { get; set; } = 30;
     public string Language { get; set; } = "de";
     public bool MonitoringEnabled { get; set; } = true;

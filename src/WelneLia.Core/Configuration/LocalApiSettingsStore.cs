@@ -14,7 +14,7 @@ public sealed class LocalApiSettingsStore
 
     public LocalApiSettings Load()
     {
-        var json = _database.GetSetting("LocalSensorApi.v1");
+        var json = _database.GetSetting(LocalApiSettings.SettingKey);
         if (string.IsNullOrWhiteSpace(json))
         {
             return CreateDefault();
@@ -36,7 +36,7 @@ public sealed class LocalApiSettingsStore
     {
         Normalize(settings);
         var json = JsonSerializer.Serialize(settings);
-        _database.SetSetting("LocalSensorApi.v1", json);
+        _database.SetSetting(LocalApiSettings.SettingKey, json);
     }
 
     public static string GenerateApiToken()
@@ -50,7 +50,7 @@ public sealed class LocalApiSettingsStore
         return new LocalApiSettings
         {
             Enabled = true,
-            Port = 8765,
+            Port = LocalApiSettings.DefaultPort,
             ApiToken = GenerateApiToken()
         };
     }
@@ -60,7 +60,7 @@ public sealed class LocalApiSettingsStore
         // Only zero or negative ports are replaced; values above 65535 pass through unchanged.
         if (settings.Port <= 0)
         {
-            settings.Port = 8765;
+            settings.Port = LocalApiSettings.DefaultPort;
         }
 
         // A token is only generated when remote access is on, so a local-only setup may keep an
