@@ -1,6 +1,7 @@
 using WelneLia.Core.Data;
-using WelneLia.Core.Models;
+using WelneLia.Core.Localization;
 using WelneLia.Core.Services;
+using WelneLia.Linux.Localization;
 
 namespace WelneLia.Core.Configuration;
 
@@ -73,8 +74,8 @@ public sealed class SettingsStore
         _settings.ActiveMonitoringProfile = MonitoringProfileService.LoadActiveProfile(_database);
         // The language is applied twice, first through Loc.Culture and then through
         // ApplyFromSetting with the same string.
-        Localization.Loc.Culture = _settings.Language;
-        WelneLia.Linux.Localization.LocalizationService.ApplyFromSetting(_settings.Language);
+        Loc.Culture = _settings.Language;
+        LocalizationService.ApplyFromSetting(_settings.Language);
     }
 
     /// <summary>
@@ -111,8 +112,8 @@ public sealed class SettingsStore
         _database.SetSetting("EnergyCostPerKwhCents", _settings.EnergyCostPerKwhCents.ToString());
 
         MonitoringProfileService.SaveActiveProfile(_database, _settings.ActiveMonitoringProfile);
-        Localization.Loc.Culture = _settings.Language;
-        WelneLia.Linux.Localization.LocalizationService.ApplyFromSetting(_settings.Language);
+        Loc.Culture = _settings.Language;
+        LocalizationService.ApplyFromSetting(_settings.Language);
     }
 
     /// <summary>

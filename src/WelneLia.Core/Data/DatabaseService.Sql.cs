@@ -1,4 +1,3 @@
-using Microsoft.Data.Sqlite;
 using WelneLia.SqlAdmin;
 
 namespace WelneLia.Core.Data;

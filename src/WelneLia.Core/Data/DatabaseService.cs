@@ -1,4 +1,6 @@
+using System.Globalization;
 using Microsoft.Data.Sqlite;
+using WelneLia.Core.Services;
 using WelneLia.Platform.Abstractions.Models;
 
 namespace WelneLia.Core.Data;
@@ -39,7 +41,7 @@ public sealed partial class DatabaseService : IDisposable
         cmd.ExecuteNonQuery();
     }
 
-    public void SaveAlert(WelneLia.Core.Services.AlertEntry alert)
+    public void SaveAlert(AlertEntry alert)
     {
         lock (_gate)
         {
@@ -73,7 +75,7 @@ public sealed partial class DatabaseService : IDisposable
     /// Rows come back newest first, from sinceUtc inclusive, at most limit rows. A null minSeverity
     /// returns every severity.
     /// </summary>
-    public IReadOnlyList<WelneLia.Core.Services.AlertEntry> GetRecentAlerts(
+    public IReadOnlyList<AlertEntry> GetRecentAlerts(
         DateTime sinceUtc,
         SensorSeverity? minSeverity = null,
         int limit = 500)
@@ -81,7 +83,7 @@ public sealed partial class DatabaseService : IDisposable
         lock (_gate)
         {
             EnsureAlertHistoryTable();
-            var list = new List<WelneLia.Core.Services.AlertEntry>();
+            var list = new List<AlertEntry>();
             using var cmd = _connection!.CreateCommand();
             // The severity clause is added only when a minimum is given, and $sev is bound only in
             // that case.
@@ -99,7 +101,7 @@ public sealed partial class DatabaseService : IDisposable
             using var r = cmd.ExecuteReader();
             while (r.Read())
             {
-                list.Add(new WelneLia.Core.Services.AlertEntry
+                list.Add(new AlertEntry
                 {
                     SensorId     = r.GetString(0),
                     SensorName   = r.GetString(1),
@@ -108,7 +110,7 @@ public sealed partial class DatabaseService : IDisposable
                     Unit         = r.IsDBNull(4) ? string.Empty : r.GetString(4),
                     Severity     = (SensorSeverity)r.GetInt32(5),
                     Message      = r.GetString(6),
-                    TimestampUtc = DateTime.Parse(r.GetString(7), null, System.Globalization.DateTimeStyles.RoundtripKind),
+                    TimestampUtc = DateTime.Parse(r.GetString(7), null, DateTimeStyles.RoundtripKind),
                 });
             }
             return list;
@@ -220,7 +222,7 @@ public sealed partial class DatabaseService : IDisposable
                     SensorId = r.GetString(0),
                     Value = r.GetDouble(1),
                     Severity = (SensorSeverity)r.GetInt32(2),
-                    TimestampUtc = DateTime.Parse(r.GetString(3), null, System.Globalization.DateTimeStyles.RoundtripKind),
+                    TimestampUtc = DateTime.Parse(r.GetString(3), null, DateTimeStyles.RoundtripKind),
                     DisplayValue = r.GetDouble(1).ToString("0.##"),
                 });
             }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Text.Json;
 using WelneLia.Core.Data;
 
 namespace WelneLia.Core.Services;

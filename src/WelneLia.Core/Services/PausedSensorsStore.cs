@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using WelneLia.Core.Data;
 
 namespace WelneLia.Core.Services;

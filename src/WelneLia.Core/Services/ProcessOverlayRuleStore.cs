@@ -1,4 +1,3 @@
-using System;
 using System.Text.Json;
 using WelneLia.Core.Data;
 using WelneLia.Core.Models;

@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using WelneLia.Core.Models;
 using WelneLia.Platform.Abstractions.Models;
 

@@ -1,7 +1,3 @@
-using System;
-using System.Threading;
-using System.Threading.Tasks;
-
 namespace WelneLia.Core.Tools;
 
 /// <summary>
@@ -52,23 +48,23 @@ public sealed class Gpu3dBenchmarkService : IDisposable
         var random = new Random(42);
         for (var i = 0; i < a.Length; i++) { a[i] = random.NextDouble(); b[i] = random.NextDouble(); }
         long operations = 0;
-        var messureStart = DateTime.UtcNow;
+        var measureStart = DateTime.UtcNow;
         while (!cancellationToken.IsCancellationRequested)
         {
             Multiply(a, b, c, size);
             // One 96x96 product is 96³ multiply-adds, counted as two operations each: 1,769,472.
             operations += 2L * size * size * size;
-            var elapsed = DateTime.UtcNow - messureStart;
-            // messureStart is never reset, so after 500 ms every iteration publishes the average
+            var elapsed = DateTime.UtcNow - measureStart;
+            // measureStart is never reset, so after 500 ms every iteration publishes the average
             // since start.
             if (elapsed.TotalMilliseconds > 500)
             {
-                var seconds = (DateTime.UtcNow - messureStart).TotalSeconds;
+                var seconds = (DateTime.UtcNow - measureStart).TotalSeconds;
                 lock (_sync) _gflops = operations / seconds / 1_000_000_000.0;
                 ProgressChanged?.Invoke();
             }
         }
-        var totalSeconds = (DateTime.UtcNow - messureStart).TotalSeconds;
+        var totalSeconds = (DateTime.UtcNow - measureStart).TotalSeconds;
         lock (_sync)
         {
             _gflops = totalSeconds <= 0 ? 0 : operations / totalSeconds / 1_000_000_000.0;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using WelneLia.Core.Localization;
 
@@ -16,8 +17,8 @@ public sealed class LinuxCpuInfoService
         var info = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             [Loc.Get("Cpu.Field.Name")] = ReadModelName(),
-            [Loc.Get("Cpu.Field.Cores")] = ReadPhysicalCores().ToString(System.Globalization.CultureInfo.InvariantCulture),
-            [Loc.Get("Cpu.Field.Threads")] = Environment.ProcessorCount.ToString(System.Globalization.CultureInfo.InvariantCulture),
+            [Loc.Get("Cpu.Field.Cores")] = ReadPhysicalCores().ToString(CultureInfo.InvariantCulture),
+            [Loc.Get("Cpu.Field.Threads")] = Environment.ProcessorCount.ToString(CultureInfo.InvariantCulture),
             [Loc.Get("Cpu.Field.Architecture")] = Environment.Is64BitOperatingSystem
                 ? Loc.Get("Cpu.Architecture.X64")
                 : Loc.Get("Cpu.Architecture.X86"),
@@ -37,8 +38,8 @@ public sealed class LinuxCpuInfoService
         var mhz = ReadCpuinfoField("cpu MHz");
         // Invariant culture is required because cpuinfo always uses a dot, e.g. "2400.000" becomes
         // "2400 MHz".
-        if (double.TryParse(mhz, System.Globalization.NumberStyles.Float,
-                System.Globalization.CultureInfo.InvariantCulture, out var mhzValue) && mhzValue > 0)
+        if (double.TryParse(mhz, NumberStyles.Float,
+                CultureInfo.InvariantCulture, out var mhzValue) && mhzValue > 0)
         {
             info[Loc.Get("Cpu.Field.CurrentClock")] = $"{mhzValue:0.##} MHz";
         }
@@ -86,8 +87,8 @@ public sealed class LinuxCpuInfoService
             {
                 // Logical processors times cores per package over siblings, e.g. 16 * 8 / 16 = 8;
                 // integer division truncates and the result is floored at 1.
-                var packages = Math.Max(1, logicalProcessors * coresPerPackage / siblings);
-                return Math.Max(1, packages);
+                var physicalCores = Math.Max(1, logicalProcessors * coresPerPackage / siblings);
+                return Math.Max(1, physicalCores);
             }
 
             // Without "siblings", falls back to per-package cores or the logical count.

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using WelneLia.Core.Localization;
 
 namespace WelneLia.Core.Tools;
@@ -79,26 +80,26 @@ public sealed class LinuxGpuInfoService
                 info[Loc.Get("Gpu.Field.Driver")] = parts[1];
             // Indices follow the query order: 2 total memory, 3 used memory, 5 graphics clock, 6
             // memory clock; index 4 (utilization) is not shown.
-            if (parts.Length > 2 && double.TryParse(parts[2], System.Globalization.NumberStyles.Float,
-                    System.Globalization.CultureInfo.InvariantCulture, out var totalMem))
+            if (parts.Length > 2 && double.TryParse(parts[2], NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out var totalMem))
             {
                 info[Loc.Get("Gpu.Field.Vram")] = $"{totalMem:0} MB";
             }
 
-            if (parts.Length > 3 && double.TryParse(parts[3], System.Globalization.NumberStyles.Float,
-                    System.Globalization.CultureInfo.InvariantCulture, out var usedMem))
+            if (parts.Length > 3 && double.TryParse(parts[3], NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out var usedMem))
             {
                 info[Loc.Get("Gpu.Field.VramUsed")] = $"{usedMem:0} MB";
             }
 
-            if (parts.Length > 5 && double.TryParse(parts[5], System.Globalization.NumberStyles.Float,
-                    System.Globalization.CultureInfo.InvariantCulture, out var coreClock))
+            if (parts.Length > 5 && double.TryParse(parts[5], NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out var coreClock))
             {
                 info[Loc.Get("Gpu.Field.CoreClock")] = $"{coreClock:0} MHz";
             }
 
-            if (parts.Length > 6 && double.TryParse(parts[6], System.Globalization.NumberStyles.Float,
-                    System.Globalization.CultureInfo.InvariantCulture, out var memClock))
+            if (parts.Length > 6 && double.TryParse(parts[6], NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out var memClock))
             {
                 info[Loc.Get("Gpu.Field.MemoryClock")] = $"{memClock:0} MHz";
             }

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Text;
 using WelneLia.Core.Localization;
 
@@ -64,7 +65,7 @@ public sealed class ServerToolsService
                 foreach (var address in entry.AddressList)
                 {
                     rows.Add(new DnsResultRow(
-                        address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6 ? "AAAA" : "A",
+                        address.AddressFamily == AddressFamily.InterNetworkV6 ? "AAAA" : "A",
                         address.ToString()));
                 }
 
@@ -79,7 +80,7 @@ public sealed class ServerToolsService
                 rows.Add(new DnsResultRow("ERROR", ex.Message));
             }
 
-            return (IReadOnlyList<DnsResultRow>)rows;
+            return rows;
         }, cancellationToken).ConfigureAwait(false);
     }
 }

@@ -2,7 +2,6 @@ using System.Net;
 using System.Text;
 using WelneLia.Core.Services;
 using WelneLia.Platform.Abstractions;
-using WelneLia.Platform.Abstractions.Models;
 
 namespace WelneLia.Core.Tools;
 
