@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Globalization;
-using System.Threading;
 
 namespace WelneLia.Linux.Localization;
 
@@ -13,7 +11,7 @@ public static class LocalizationService
 
     public static AppLanguage CurrentLanguage { get; private set; } = AppLanguage.German;
 
-    public static event System.Action? LanguageChanged;
+    public static event Action? LanguageChanged;
 
     /// <summary>
     /// The table and culture are set before LanguageChanged fires, so handlers that re-read text or
@@ -117,7 +115,7 @@ public static class LocalizationService
 
         var normalized = savedLanguage.Trim();
         // Accepts enum names in any case, such as "polish" or "Polish".
-        if (System.Enum.TryParse<AppLanguage>(normalized, ignoreCase: true, out var parsed))
+        if (Enum.TryParse<AppLanguage>(normalized, ignoreCase: true, out var parsed))
         {
             language = parsed;
             return true;
