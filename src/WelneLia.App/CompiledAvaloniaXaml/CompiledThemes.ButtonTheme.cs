@@ -1,165 +1,204 @@
-namespace CompiledAvaloniaXaml {
+namespace CompiledAvaloniaXaml
+{
     using System;
     using System.ComponentModel;
     using Avalonia;
-    
-    
-    public partial class CompiledThemes {
-        private partial class ThemeFactory {
-            private static void RegisterTemplatePart(System.IServiceProvider serviceProvider, string name, object element) {
-                var nameScope = serviceProvider?.GetService(typeof(global::Avalonia.Controls.INameScope)) as global::Avalonia.Controls.INameScope;
+    using Avalonia.Controls;
+    using Avalonia.Controls.Presenters;
+    using Avalonia.Controls.Primitives;
+    using Avalonia.Data;
+    using Avalonia.Input;
+    using Avalonia.Layout;
+    using Avalonia.Markup.Xaml.MarkupExtensions;
+    using Avalonia.Markup.Xaml.Templates;
+    using Avalonia.Markup.Xaml.XamlIl.Runtime;
+    using Avalonia.Media;
+    using Avalonia.Media.Transformation;
+    using Avalonia.Styling;
+
+    public partial class CompiledThemes
+    {
+        private partial class ThemeFactory
+        {
+            private static void RegisterTemplatePart(IServiceProvider serviceProvider, string name, object element)
+            {
+                var nameScope = serviceProvider?.GetService(typeof(INameScope)) as INameScope;
                 nameScope?.Register(name, element);
             }
-            
-            private static object FindStaticResource(System.IServiceProvider serviceProvider, string key) {
-                return new global::Avalonia.Markup.Xaml.MarkupExtensions.StaticResourceExtension(key).ProvideValue(serviceProvider);
+
+            private static object FindStaticResource(IServiceProvider serviceProvider, string key)
+            {
+                return new StaticResourceExtension(key).ProvideValue(serviceProvider);
             }
-            
-            public static object BuildPlainBorderTemplate(System.IServiceProvider parent) {
-                var root = new global::Avalonia.Controls.Border();
-                ((global::System.ComponentModel.ISupportInitialize)(root)).BeginInit();
+
+            public static object BuildPlainBorderTemplate(IServiceProvider parent)
+            {
+                var root = new Border();
+                ((ISupportInitialize)(root)).BeginInit();
                 root.Name = "PART_Root";
                 RegisterTemplatePart(parent, "PART_Root", root);
-                root.Bind(global::Avalonia.Controls.Border.BackgroundProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.BorderBrushProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.BorderThicknessProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.CornerRadiusProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Decorator.PaddingProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty).ProvideValue());
-                root.SetValue(global::Avalonia.Visual.RenderTransformOriginProperty, new global::Avalonia.RelativePoint(0.5, 0.5, global::Avalonia.RelativeUnit.Relative), global::Avalonia.Data.BindingPriority.Template);
-                var presenter = new global::Avalonia.Controls.Presenters.ContentPresenter();
-                ((global::System.ComponentModel.ISupportInitialize)(presenter)).BeginInit();
+                root.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
+                root.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty).ProvideValue());
+                root.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty).ProvideValue());
+                root.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+                root.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
+                root.SetValue(Visual.RenderTransformOriginProperty, new RelativePoint(0.5, 0.5, RelativeUnit.Relative), BindingPriority.Template);
+                var presenter = new ContentPresenter();
+                ((ISupportInitialize)(presenter)).BeginInit();
                 root.Child = presenter;
                 BindContentPresenter(presenter);
-                ((global::System.ComponentModel.ISupportInitialize)(presenter)).EndInit();
-                ((global::System.ComponentModel.ISupportInitialize)(root)).EndInit();
+                ((ISupportInitialize)(presenter)).EndInit();
+                ((ISupportInitialize)(root)).EndInit();
                 return root;
             }
-            
-            public static unsafe object BuildButtonTheme(System.IServiceProvider parent) {
-                var theme = new global::Avalonia.Styling.ControlTheme();
-                theme.TargetType = typeof(global::Avalonia.Controls.Button);
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty,
-                            Value = FindStaticResource(parent, "NeonButtonFaceGradient"),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty,
-                            Value = FindStaticResource(parent, "PrimaryButtonForegroundBrush"),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty,
-                            Value = FindStaticResource(parent, "PrimaryButtonBorderBrush"),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
-                            Value = new global::Avalonia.Thickness(1.5, 1.5, 1.5, 1.5),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty,
-                            Value = new global::Avalonia.CornerRadius(4, 4, 4, 4),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty,
-                            Value = new global::Avalonia.Thickness(12, 8, 12, 8),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Layout.Layoutable.MinHeightProperty,
-                            Value = (double)34,
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Input.InputElement.CursorProperty,
-                            Value = new global::Avalonia.Input.Cursor(global::Avalonia.Input.StandardCursorType.Hand),
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.FontWeightProperty,
-                            Value = global::Avalonia.Media.FontWeight.SemiBold,
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.FontSizeProperty,
-                            Value = (double)13,
-                        });
-                theme.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty,
-                            Value = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate() { 
-                                TargetType = typeof(global::Avalonia.Controls.Button),
-                                Content = global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<global::Avalonia.Controls.Control>((nint)(delegate* <IServiceProvider, object>)(&BuildShadowBorderTemplate), parent),
-                            },
-                        });
-                
-                var pointerOverStyle = new global::Avalonia.Styling.Style();
-                pointerOverStyle.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(null), ":pointerover");
-                pointerOverStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty,
-                            Value = FindStaticResource(parent, "NeonButtonFaceHoverGradient"),
-                        });
-                pointerOverStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty,
-                            Value = FindStaticResource(parent, "NeonAccentBrightBrush"),
-                        });
+
+            public static unsafe object BuildButtonTheme(IServiceProvider parent)
+            {
+                var theme = new ControlTheme();
+                theme.TargetType = typeof(Button);
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.BackgroundProperty,
+                    Value = FindStaticResource(parent, "NeonButtonFaceGradient"),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.ForegroundProperty,
+                    Value = FindStaticResource(parent, "PrimaryButtonForegroundBrush"),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.BorderBrushProperty,
+                    Value = FindStaticResource(parent, "PrimaryButtonBorderBrush"),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.BorderThicknessProperty,
+                    Value = new Thickness(1.5, 1.5, 1.5, 1.5),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.CornerRadiusProperty,
+                    Value = new CornerRadius(4, 4, 4, 4),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.PaddingProperty,
+                    Value = new Thickness(12, 8, 12, 8),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = Layoutable.MinHeightProperty,
+                    Value = 34d,
+                });
+                theme.Add(new Setter()
+                {
+                    Property = InputElement.CursorProperty,
+                    Value = new Cursor(StandardCursorType.Hand),
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.FontWeightProperty,
+                    Value = FontWeight.SemiBold,
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.FontSizeProperty,
+                    Value = 13d,
+                });
+                theme.Add(new Setter()
+                {
+                    Property = TemplatedControl.TemplateProperty,
+                    Value = new ControlTemplate()
+                    {
+                        TargetType = typeof(Button),
+                        Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((nint)(delegate*<IServiceProvider, object>)(&BuildShadowBorderTemplate), parent),
+                    },
+                });
+
+                var pointerOverStyle = new Style();
+                pointerOverStyle.Selector = Selectors.Class(Selectors.Nesting(null), ":pointerover");
+                pointerOverStyle.Add(new Setter()
+                {
+                    Property = TemplatedControl.BackgroundProperty,
+                    Value = FindStaticResource(parent, "NeonButtonFaceHoverGradient"),
+                });
+                pointerOverStyle.Add(new Setter()
+                {
+                    Property = TemplatedControl.BorderBrushProperty,
+                    Value = FindStaticResource(parent, "NeonAccentBrightBrush"),
+                });
                 theme.Add(pointerOverStyle);
-                
-                var pointerOverRootStyle = new global::Avalonia.Styling.Style();
-                pointerOverRootStyle.Selector = global::Avalonia.Styling.Selectors.Name(global::Avalonia.Styling.Selectors.OfType(global::Avalonia.Styling.Selectors.Template(global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(null), ":pointerover")), typeof(global::Avalonia.Controls.Border)), "PART_Root");
-                pointerOverRootStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Border.BoxShadowProperty,
-                            Value = global::Avalonia.Media.BoxShadows.Parse("0 0 18 0 #E6FFE066"),
-                        });
-                pointerOverRootStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Visual.RenderTransformProperty,
-                            Value = global::Avalonia.Media.Transformation.TransformOperations.Parse("translateY(-2px)"),
-                        });
+
+                var pointerOverRootStyle = new Style();
+                pointerOverRootStyle.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.Nesting(null), ":pointerover")), typeof(Border)), "PART_Root");
+                pointerOverRootStyle.Add(new Setter()
+                {
+                    Property = Border.BoxShadowProperty,
+                    Value = BoxShadows.Parse("0 0 18 0 #E6FFE066"),
+                });
+                pointerOverRootStyle.Add(new Setter()
+                {
+                    Property = Visual.RenderTransformProperty,
+                    Value = TransformOperations.Parse("translateY(-2px)"),
+                });
                 theme.Add(pointerOverRootStyle);
-                
-                var pressedStyle = new global::Avalonia.Styling.Style();
-                pressedStyle.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(null), ":pressed");
-                pressedStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty,
-                            Value = FindStaticResource(parent, "NeonButtonFacePressedGradient"),
-                        });
+
+                var pressedStyle = new Style();
+                pressedStyle.Selector = Selectors.Class(Selectors.Nesting(null), ":pressed");
+                pressedStyle.Add(new Setter()
+                {
+                    Property = TemplatedControl.BackgroundProperty,
+                    Value = FindStaticResource(parent, "NeonButtonFacePressedGradient"),
+                });
                 theme.Add(pressedStyle);
-                
-                var pressedRootStyle = new global::Avalonia.Styling.Style();
-                pressedRootStyle.Selector = global::Avalonia.Styling.Selectors.Name(global::Avalonia.Styling.Selectors.OfType(global::Avalonia.Styling.Selectors.Template(global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Nesting(null), ":pressed")), typeof(global::Avalonia.Controls.Border)), "PART_Root");
-                pressedRootStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Controls.Border.BoxShadowProperty,
-                            Value = global::Avalonia.Media.BoxShadows.Parse("0 0 8 0 #73FFE066"),
-                        });
-                pressedRootStyle.Add(new global::Avalonia.Styling.Setter() {
-                            Property = global::Avalonia.Visual.RenderTransformProperty,
-                            Value = global::Avalonia.Media.Transformation.TransformOperations.Parse("translateY(1px)"),
-                        });
+
+                var pressedRootStyle = new Style();
+                pressedRootStyle.Selector = Selectors.Name(Selectors.OfType(Selectors.Template(Selectors.Class(Selectors.Nesting(null), ":pressed")), typeof(Border)), "PART_Root");
+                pressedRootStyle.Add(new Setter()
+                {
+                    Property = Border.BoxShadowProperty,
+                    Value = BoxShadows.Parse("0 0 8 0 #73FFE066"),
+                });
+                pressedRootStyle.Add(new Setter()
+                {
+                    Property = Visual.RenderTransformProperty,
+                    Value = TransformOperations.Parse("translateY(1px)"),
+                });
                 theme.Add(pressedRootStyle);
-                
+
                 return theme;
             }
-            
-            public static object BuildShadowBorderTemplate(System.IServiceProvider parent) {
-                var root = new global::Avalonia.Controls.Border();
-                ((global::System.ComponentModel.ISupportInitialize)(root)).BeginInit();
+
+            public static object BuildShadowBorderTemplate(IServiceProvider parent)
+            {
+                var root = new Border();
+                ((ISupportInitialize)(root)).BeginInit();
                 root.Name = "PART_Root";
                 RegisterTemplatePart(parent, "PART_Root", root);
-                root.Bind(global::Avalonia.Controls.Border.BackgroundProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.BorderBrushProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.BorderThicknessProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty).ProvideValue());
-                root.Bind(global::Avalonia.Controls.Border.CornerRadiusProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty).ProvideValue());
-                root.SetValue(global::Avalonia.Controls.Border.BoxShadowProperty, global::Avalonia.Media.BoxShadows.Parse("0 0 6 0 #4DFFE066"), global::Avalonia.Data.BindingPriority.Template);
-                root.Bind(global::Avalonia.Controls.Decorator.PaddingProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty).ProvideValue());
-                root.SetValue(global::Avalonia.Visual.RenderTransformOriginProperty, new global::Avalonia.RelativePoint(0.5, 0.5, global::Avalonia.RelativeUnit.Relative), global::Avalonia.Data.BindingPriority.Template);
-                var presenter = new global::Avalonia.Controls.Presenters.ContentPresenter();
-                ((global::System.ComponentModel.ISupportInitialize)(presenter)).BeginInit();
+                root.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
+                root.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty).ProvideValue());
+                root.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty).ProvideValue());
+                root.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty).ProvideValue());
+                root.SetValue(Border.BoxShadowProperty, BoxShadows.Parse("0 0 6 0 #4DFFE066"), BindingPriority.Template);
+                root.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty).ProvideValue());
+                root.SetValue(Visual.RenderTransformOriginProperty, new RelativePoint(0.5, 0.5, RelativeUnit.Relative), BindingPriority.Template);
+                var presenter = new ContentPresenter();
+                ((ISupportInitialize)(presenter)).BeginInit();
                 root.Child = presenter;
                 BindContentPresenter(presenter);
-                ((global::System.ComponentModel.ISupportInitialize)(presenter)).EndInit();
-                ((global::System.ComponentModel.ISupportInitialize)(root)).EndInit();
+                ((ISupportInitialize)(presenter)).EndInit();
+                ((ISupportInitialize)(root)).EndInit();
                 return root;
             }
-            
-            private static void BindContentPresenter(global::Avalonia.Controls.Presenters.ContentPresenter presenter) {
-                presenter.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.ContentProperty).ProvideValue());
-                presenter.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.ContentTemplateProperty).ProvideValue());
-                presenter.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.HorizontalContentAlignmentProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.HorizontalContentAlignmentProperty).ProvideValue());
-                presenter.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.VerticalContentAlignmentProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.ContentControl.VerticalContentAlignmentProperty).ProvideValue());
-                presenter.Bind(global::Avalonia.Controls.Presenters.ContentPresenter.ForegroundProperty, new global::Avalonia.Data.TemplateBinding(global::Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty).ProvideValue());
+
+            private static void BindContentPresenter(ContentPresenter presenter)
+            {
+                presenter.Bind(ContentPresenter.ContentProperty, new TemplateBinding(ContentControl.ContentProperty).ProvideValue());
+                presenter.Bind(ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty).ProvideValue());
+                presenter.Bind(ContentPresenter.HorizontalContentAlignmentProperty, new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty).ProvideValue());
+                presenter.Bind(ContentPresenter.VerticalContentAlignmentProperty, new TemplateBinding(ContentControl.VerticalContentAlignmentProperty).ProvideValue());
+                presenter.Bind(ContentPresenter.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty).ProvideValue());
             }
         }
     }

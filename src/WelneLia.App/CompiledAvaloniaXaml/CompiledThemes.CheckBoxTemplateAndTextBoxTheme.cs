@@ -1,4 +1,3 @@
-using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -16,8 +15,7 @@ namespace CompiledAvaloniaXaml
     {
         private partial class ThemeFactory
         {
-            public static global::System.Object
-            BuildCheckBoxTemplate(global::System.IServiceProvider P_0)
+            public static object BuildCheckBoxTemplate(IServiceProvider serviceProvider)
             {
                 // The scope is attached to the root, so FindNameScope and template-part lookups
                 // for "PART_Box", "PART_BoxShadow" and "PART_Mark" resolve against these
@@ -67,8 +65,8 @@ namespace CompiledAvaloniaXaml
                 box.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Top, BindingPriority.Template);
                 // Face, border and mark colours come from resources looked up by key, so these
                 // keys must exist in a reachable resource dictionary when the template is built.
-                SetResourceValue(box, Border.BackgroundProperty, "CheckBoxFaceBrush", P_0);
-                SetResourceValue(box, Border.BorderBrushProperty, "CheckBoxBorderBrush", P_0);
+                SetResourceValue(box, Border.BackgroundProperty, "CheckBoxFaceBrush", serviceProvider);
+                SetResourceValue(box, Border.BorderBrushProperty, "CheckBoxBorderBrush", serviceProvider);
                 box.SetValue(Border.BorderThicknessProperty, new Thickness(1, 1, 1, 1), BindingPriority.Template);
                 // A centred origin lets any scale or rotate transform applied to the box pivot on
                 // its middle rather than its top-left corner.
@@ -82,7 +80,7 @@ namespace CompiledAvaloniaXaml
                 // The tick path spans about 2 to 16 horizontally and 3 to 14 vertically; with the
                 // one-pixel border and one-pixel margin it fits the 16 by 16 interior of the box.
                 mark.SetValue(Path.DataProperty, Geometry.Parse("M 2,9 L 7,14 L 16,3"), BindingPriority.Template);
-                SetResourceValue(mark, Shape.StrokeProperty, "CheckBoxMarkBrush", P_0);
+                SetResourceValue(mark, Shape.StrokeProperty, "CheckBoxMarkBrush", serviceProvider);
                 mark.SetValue(Shape.StrokeThicknessProperty, 2d, BindingPriority.Template);
                 // The tick starts hidden; the template itself never shows it, so something outside
                 // this method has to set it visible for the checked state.
@@ -112,7 +110,7 @@ namespace CompiledAvaloniaXaml
             /// control still win.
             /// </summary>
             private static void SetResourceValue(AvaloniaObject target, AvaloniaProperty property, string resourceKey,
-                global::System.IServiceProvider serviceProvider)
+                IServiceProvider serviceProvider)
             {
                 var value = new StaticResourceExtension(resourceKey).ProvideValue(serviceProvider);
                 if (value is IBinding binding)
@@ -121,230 +119,46 @@ namespace CompiledAvaloniaXaml
                     target.SetValue(property, value, BindingPriority.Template);
             }
 
-            public static global::System.Object
-            BuildTextBoxTheme(global::System.IServiceProvider P_0)
+            public static object BuildTextBoxTheme(IServiceProvider serviceProvider)
             {
-                global::Avalonia.Styling.ControlTheme
-                    pt_39 =
-                    new global::Avalonia.Styling.ControlTheme();
+                var theme = new ControlTheme();
                 // The theme applies only to TextBox and its derived types.
-                pt_39.TargetType = typeof (global::Avalonia.Controls.TextBox);
-                global::Avalonia.Styling.Setter
-                    pt_3b =
-                    new global::Avalonia.Styling.Setter();
-                pt_3b.Property =
-                    global::Avalonia.Layout.Layoutable.MinHeightProperty;
+                theme.TargetType = typeof(TextBox);
                 // The minimum height is a floor; a larger font or multi-line text can still make
                 // the box taller.
-                pt_3b.Value = (global::System.Double)34;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_3b);
-                global::Avalonia.Styling.Setter
-                    pt_3c =
-                    new global::Avalonia.Styling.Setter();
-                pt_3c.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        FontSizeProperty;
-                pt_3c.Value = (global::System.Double)13;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_3c);
-                global::Avalonia.Styling.Setter
-                    pt_3d =
-                    new global::Avalonia.Styling.Setter();
-                pt_3d.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        CornerRadiusProperty;
-                global::Avalonia.CornerRadius
-                    pt_3e =
-                    new global::Avalonia.CornerRadius((global::System.Double)8,
-                        (global::System.Double)8, (global::System.Double)8,
-                        (global::System.Double)8);
-                pt_3d.Value = pt_3e;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_3d);
-                global::Avalonia.Styling.Setter
-                    pt_3f =
-                    new global::Avalonia.Styling.Setter();
-                pt_3f.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        PaddingProperty;
-                global::Avalonia.Thickness
-                    pt_40 =
-                    new global::Avalonia.Thickness((global::System.Double)10, (global::System.Double)0,
-                        (global::System.Double)10, (global::System.Double)0);
+                theme.Add(new Setter(Layoutable.MinHeightProperty, 34d));
+                theme.Add(new Setter(TemplatedControl.FontSizeProperty, 13d));
+                theme.Add(new Setter(TemplatedControl.CornerRadiusProperty, new CornerRadius(8, 8, 8, 8)));
                 // Padding is horizontal only; vertical placement comes from the centred content
                 // alignment rather than fixed top and bottom space.
-                pt_3f.Value = pt_40;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_3f);
-                global::Avalonia.Styling.Setter
-                    pt_41 =
-                    new global::Avalonia.Styling.Setter();
-                pt_41.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BackgroundProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_42 =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_42.ResourceKey = "SurfaceBrush";
+                theme.Add(new Setter(TemplatedControl.PaddingProperty, new Thickness(10, 0, 10, 0)));
                 // Static resources are resolved here while the theme is built, so swapping the
                 // "SurfaceBrush" entry later does not update the value already stored in this
                 // setter.
-                pt_41.Value = pt_42.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_41);
-                global::Avalonia.Styling.Setter
-                    pt_44 =
-                    new global::Avalonia.Styling.Setter();
-                pt_44.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        ForegroundProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_45 =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_45.ResourceKey = "TextBrush";
-                pt_44.Value = pt_45.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_44);
-                global::Avalonia.Styling.Setter
-                    pt_47 =
-                    new global::Avalonia.Styling.Setter();
-                pt_47.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BorderBrushProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_48 =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_48.ResourceKey = "ControlBorderBrush";
-                pt_47.Value = pt_48.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_47);
-                global::Avalonia.Styling.Setter
-                    pt_4a =
-                    new global::Avalonia.Styling.Setter();
-                pt_4a.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BorderThicknessProperty;
-                global::Avalonia.Thickness
-                    pt_4b =
-                    new global::Avalonia.Thickness((global::System.Double)1,
-                        (global::System.Double)1, (global::System.Double)1, (global::System.Double)1);
-                pt_4a.Value = pt_4b;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_4a);
-                global::Avalonia.Styling.Setter
-                    pt_4c =
-                    new global::Avalonia.Styling.Setter();
-                pt_4c.Property =
-                    global::Avalonia.Controls.TextBox.
-                        VerticalContentAlignmentProperty;
-                pt_4c.Value = global::Avalonia.Layout.VerticalAlignment.Center;
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_4c);
-                global::Avalonia.Styling.Style
-                    pt_4d =
-                    new global::Avalonia.Styling.Style();
+                theme.Add(new Setter(TemplatedControl.BackgroundProperty, StaticResource(serviceProvider, "SurfaceBrush")));
+                theme.Add(new Setter(TemplatedControl.ForegroundProperty, StaticResource(serviceProvider, "TextBrush")));
+                theme.Add(new Setter(TemplatedControl.BorderBrushProperty, StaticResource(serviceProvider, "ControlBorderBrush")));
+                theme.Add(new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(1, 1, 1, 1)));
+                theme.Add(new Setter(TextBox.VerticalContentAlignmentProperty, VerticalAlignment.Center));
+                var pointerOver = new Style();
                 // The nesting selector with ":pointerover" targets the styled TextBox itself while
                 // the pointer is over it.
-                pt_4d.Selector =
-                    global::Avalonia.Styling.Selectors.Class(
-                        global::Avalonia.Styling.Selectors.Nesting(null),
-                        ":pointerover");
-                global::Avalonia.Styling.Setter
-                    pt_4e =
-                    new global::Avalonia.Styling.Setter();
-                pt_4e.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BorderBrushProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_4f =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_4f.ResourceKey = "ControlFocusBrush";
+                pointerOver.Selector = Selectors.Class(Selectors.Nesting(null), ":pointerover");
                 // Hover uses the "ControlFocusBrush" resource for the border, while keyboard focus
                 // below uses "AccentBrush".
-                pt_4e.Value = pt_4f.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_4d).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_4e);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(pt_4d);
+                pointerOver.Add(new Setter(TemplatedControl.BorderBrushProperty, StaticResource(serviceProvider, "ControlFocusBrush")));
+                theme.Add(pointerOver);
                 // The focus style is added after the hover style, so when both pseudo-classes hold
                 // the later style wins and a focused box keeps its focus border and raised
                 // background under the pointer.
-                global::Avalonia.Styling.Style
-                    pt_51 =
-                    new global::Avalonia.Styling.Style();
-                pt_51.Selector =
-                    global::Avalonia.Styling.Selectors.Class(
-                        global::Avalonia.Styling.Selectors.Nesting(null),
-                        ":focus");
-                global::Avalonia.Styling.Setter
-                    pt_52 =
-                    new global::Avalonia.Styling.Setter();
-                pt_52.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BorderBrushProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_53 =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_53.ResourceKey = "AccentBrush";
-                pt_52.Value = pt_53.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_51).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_52);
-                global::Avalonia.Styling.Setter
-                    pt_55 =
-                    new global::Avalonia.Styling.Setter();
-                pt_55.Property =
-                    global::Avalonia.Controls.Primitives.TemplatedControl.
-                        BackgroundProperty;
-                global::Avalonia.Markup.Xaml.MarkupExtensions.
-                    StaticResourceExtension
-                    pt_56 =
-                    new global::Avalonia.Markup.Xaml.MarkupExtensions.
-                        StaticResourceExtension();
-                pt_56.ResourceKey = "SurfaceElevatedBrush";
-                pt_55.Value = pt_56.ProvideValue(P_0);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_51).Add(
-                    (global::Avalonia.Styling.SetterBase)
-                    pt_55);
-                ((global::Avalonia.Styling.StyleBase)
-                        pt_39).Add(pt_51);
+                var focus = new Style();
+                focus.Selector = Selectors.Class(Selectors.Nesting(null), ":focus");
+                focus.Add(new Setter(TemplatedControl.BorderBrushProperty, StaticResource(serviceProvider, "AccentBrush")));
+                focus.Add(new Setter(TemplatedControl.BackgroundProperty, StaticResource(serviceProvider, "SurfaceElevatedBrush")));
+                theme.Add(focus);
                 // The caller receives the unsealed theme with its base setters and two nested
                 // state styles, in that order.
-                return
-                    pt_39;
+                return theme;
             }
         }
     }

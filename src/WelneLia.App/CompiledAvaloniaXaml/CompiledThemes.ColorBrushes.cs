@@ -1,4 +1,3 @@
-using System;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
 
@@ -85,9 +84,10 @@ public partial class CompiledThemes
         }
 
         /// <summary>
-        /// Alt2, Alt3 and Alt4 all resolve AccentColor too, each returning its own brush.
+        /// This and the check box border and checked brushes resolve AccentColor too, each returning
+        /// its own brush.
         /// </summary>
-        public static object CreateAccentColorBrushAlt2(IServiceProvider serviceProvider)
+        public static object CreateScrollBarThumbHoverBrush(IServiceProvider serviceProvider)
         {
             return CreateBrushFromResource(serviceProvider, "AccentColor");
         }
@@ -96,7 +96,7 @@ public partial class CompiledThemes
         /// No resource lookup happens here, so this colour stays fixed whatever theme is loaded.
         /// FromUInt32 reads the value as alpha, red, green and blue, high byte first.
         /// </summary>
-        public static object CreateFixedColorBrush(IServiceProvider serviceProvider)
+        public static object CreatePrimaryButtonForegroundBrush(IServiceProvider serviceProvider)
         {
             return new SolidColorBrush { Color = Color.FromUInt32(0xFFFFF8E8) };
         }
@@ -105,14 +105,14 @@ public partial class CompiledThemes
         /// The leading 0x99 alpha byte (153 of 255) makes this colour partly transparent, unlike
         /// the 0xFF alpha of the other two fixed brushes.
         /// </summary>
-        public static object CreateFixedColorBrushAlt(IServiceProvider serviceProvider)
+        public static object CreatePrimaryButtonBorderBrush(IServiceProvider serviceProvider)
         {
             return new SolidColorBrush { Color = Color.FromUInt32(0x99FFE066) };
         }
 
         /// <summary>
-        /// Same value as CreateFixedColorBrush, but written separately, so editing one leaves the
-        /// other unchanged.
+        /// Same value as CreatePrimaryButtonForegroundBrush, but written separately, so editing one
+        /// leaves the other unchanged.
         /// </summary>
         public static object CreateFixedColorBrushAlt2(IServiceProvider serviceProvider)
         {
@@ -182,7 +182,7 @@ public partial class CompiledThemes
         /// <summary>
         /// Same key as CreateControlBorderColorBrush; this method returns its own brush.
         /// </summary>
-        public static object CreateControlBorderColorBrushAlt(IServiceProvider serviceProvider)
+        public static object CreateGroupHeaderBorderBrush(IServiceProvider serviceProvider)
         {
             return CreateBrushFromResource(serviceProvider, "ControlBorderColor");
         }
@@ -190,7 +190,7 @@ public partial class CompiledThemes
         /// <summary>
         /// Same key as CreateTextColorBrush, with a separate brush on every call.
         /// </summary>
-        public static object CreateTextColorBrushAlt(IServiceProvider serviceProvider)
+        public static object CreateGroupHeaderForegroundBrush(IServiceProvider serviceProvider)
         {
             return CreateBrushFromResource(serviceProvider, "TextColor");
         }
@@ -210,12 +210,12 @@ public partial class CompiledThemes
             return CreateBrushFromResource(serviceProvider, "CheckBoxBorderColor");
         }
 
-        public static object CreateAccentColorBrushAlt3(IServiceProvider serviceProvider)
+        public static object CreateCheckBoxBorderHoverBrush(IServiceProvider serviceProvider)
         {
             return CreateBrushFromResource(serviceProvider, "AccentColor");
         }
 
-        public static object CreateAccentColorBrushAlt4(IServiceProvider serviceProvider)
+        public static object CreateCheckBoxCheckedBrush(IServiceProvider serviceProvider)
         {
             return CreateBrushFromResource(serviceProvider, "AccentColor");
         }

@@ -1,4 +1,3 @@
-using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -14,7 +13,7 @@ namespace CompiledAvaloniaXaml;
 
 public partial class CompiledThemes
 {
-    public static void PopulateStyles(IServiceProvider serviceProvider, Styles styles)
+    public static void PopulateDashboardStyles(IServiceProvider serviceProvider, Styles styles)
     {
         object? Resource(string key) => FindResource(serviceProvider, styles, key);
 

@@ -29,9 +29,9 @@ public partial class CompiledThemes
 
         Add("BackgroundBrush", BrushFactories.BackgroundBrush);
         Add("SurfaceBrush", BrushFactories.SurfaceBrush);
-        Add("SurfaceAltBrush", BrushFactories.FixedSolidBrushB);
-        Add("SurfaceElevatedBrush", BrushFactories.FixedSolidBrushA);
-        Add("SensorTileBrush", BrushFactories.VerticalGradientBrushD);
+        Add("SurfaceAltBrush", BrushFactories.SurfaceAltBrush);
+        Add("SurfaceElevatedBrush", BrushFactories.SurfaceElevatedBrush);
+        Add("SensorTileBrush", BrushFactories.DarkFaceGradient);
         Add("TextBrush", BrushFactories.TextBrush);
         Add("TextMutedBrush", BrushFactories.TextMutedBrush);
         Add("TextSubtleBrush", BrushFactories.CreateTextSubtleColorBrush);
@@ -52,24 +52,24 @@ public partial class CompiledThemes
         Add("ControlFocusBrush", BrushFactories.CreateControlFocusColorBrush);
         Add("GroupHeaderBrush", BrushFactories.CreateGroupHeaderColorBrush);
         Add("GroupHeaderHoverBrush", BrushFactories.CreateGroupHeaderHoverColorBrush);
-        Add("GroupHeaderBorderBrush", BrushFactories.CreateControlBorderColorBrushAlt);
-        Add("GroupHeaderForegroundBrush", BrushFactories.CreateTextColorBrushAlt);
-        Add("FavoritesGroupBackgroundBrush", BrushFactories.VerticalGradientBrushC);
-        Add("FavoritesGroupBorderBrush", BrushFactories.AccentColorBrushAlt);
+        Add("GroupHeaderBorderBrush", BrushFactories.CreateGroupHeaderBorderBrush);
+        Add("GroupHeaderForegroundBrush", BrushFactories.CreateGroupHeaderForegroundBrush);
+        Add("FavoritesGroupBackgroundBrush", BrushFactories.FavoritesGroupBackgroundBrush);
+        Add("FavoritesGroupBorderBrush", BrushFactories.FavoritesGroupBorderBrush);
         Add("CheckBoxFaceBrush", BrushFactories.CreateCheckBoxFaceColorBrush);
         Add("CheckBoxFaceHoverBrush", BrushFactories.CreateCheckBoxFaceHoverColorBrush);
         Add("CheckBoxBorderBrush", BrushFactories.CreateCheckBoxBorderColorBrush);
-        Add("CheckBoxBorderHoverBrush", BrushFactories.CreateAccentColorBrushAlt3);
-        Add("CheckBoxCheckedBrush", BrushFactories.CreateAccentColorBrushAlt4);
+        Add("CheckBoxBorderHoverBrush", BrushFactories.CreateCheckBoxBorderHoverBrush);
+        Add("CheckBoxCheckedBrush", BrushFactories.CreateCheckBoxCheckedBrush);
         Add("CheckBoxMarkBrush", BrushFactories.CheckBoxMarkBrush);
         Add("ScrollBarTrackBrush", BrushFactories.ScrollBarTrackBrush);
         Add("ScrollBarThumbBrush", BrushFactories.ScrollBarThumbBrush);
-        Add("ScrollBarThumbHoverBrush", BrushFactories.CreateAccentColorBrushAlt2);
-        Add("PrimaryButtonForegroundBrush", BrushFactories.CreateFixedColorBrush);
-        Add("PrimaryButtonBorderBrush", BrushFactories.CreateFixedColorBrushAlt);
-        Add("NeonButtonFaceGradient", BrushFactories.VerticalGradientBrushA);
-        Add("NeonButtonFaceHoverGradient", BrushFactories.VerticalGradientBrushB);
-        Add("NeonButtonFacePressedGradient", BrushFactories.VerticalGradientBrushD);
+        Add("ScrollBarThumbHoverBrush", BrushFactories.CreateScrollBarThumbHoverBrush);
+        Add("PrimaryButtonForegroundBrush", BrushFactories.CreatePrimaryButtonForegroundBrush);
+        Add("PrimaryButtonBorderBrush", BrushFactories.CreatePrimaryButtonBorderBrush);
+        Add("NeonButtonFaceGradient", BrushFactories.NeonButtonFaceGradient);
+        Add("NeonButtonFaceHoverGradient", BrushFactories.NeonButtonFaceHoverGradient);
+        Add("NeonButtonFacePressedGradient", BrushFactories.DarkFaceGradient);
 
         // Themes built without a template of their own take it from the application's default
         // theme of their control.
@@ -90,8 +90,8 @@ public partial class CompiledThemes
         resources[typeof(RadioButton)] = OnDefault(BrushFactories.RadioButtonTheme(context));
 
         var styles = new Styles();
-        PopulateStyles(context, styles);
-        PopulateStyles2(context, styles);
+        PopulateDashboardStyles(context, styles);
+        PopulateSecondaryWindowStyles(context, styles);
         app.Styles.Add(styles);
     }
 

@@ -16,7 +16,7 @@ namespace CompiledAvaloniaXaml
         /// <summary>
         /// Populates the styles of /Themes/SecondaryWindowStyles.axaml.
         /// </summary>
-        public static void PopulateStyles2(IServiceProvider serviceProvider, Styles styles)
+        public static void PopulateSecondaryWindowStyles(IServiceProvider serviceProvider, Styles styles)
         {
             Style pageTitle = ClassStyle(typeof(TextBlock), "pageTitle");
             pageTitle.Add(new Setter(TextBlock.FontSizeProperty, 22.0));

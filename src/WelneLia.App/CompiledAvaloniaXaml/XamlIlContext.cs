@@ -1,4 +1,3 @@
-using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Data.Core;
 using Avalonia.Markup.Xaml;
@@ -80,17 +79,17 @@ public static class XamlIlHelpers
     /// <summary>
     /// A style setter's Value, the target of a resource set on a setter.
     /// </summary>
-    public static IPropertyInfo l() =>
+    public static IPropertyInfo SetterValue() =>
         new ClrPropertyInfo(nameof(Setter.Value), o => ((Setter)o).Value, (o, v) => ((Setter)o).Value = v, typeof(object));
 
     // The four columns of an alert history row: time, severity, sensor and message.
-    public static IPropertyInfo bon() => AlertRowProperty(nameof(AlertHistoryRowViewModel.TimeText), row => row.TimeText);
+    public static IPropertyInfo AlertTimeText() => AlertRowProperty(nameof(AlertHistoryRowViewModel.TimeText), row => row.TimeText);
 
-    public static IPropertyInfo boq() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SeverityText), row => row.SeverityText);
+    public static IPropertyInfo AlertSeverityText() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SeverityText), row => row.SeverityText);
 
-    public static IPropertyInfo bot() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SensorName), row => row.SensorName);
+    public static IPropertyInfo AlertSensorName() => AlertRowProperty(nameof(AlertHistoryRowViewModel.SensorName), row => row.SensorName);
 
-    public static IPropertyInfo bow() => AlertRowProperty(nameof(AlertHistoryRowViewModel.Message), row => row.Message);
+    public static IPropertyInfo AlertMessage() => AlertRowProperty(nameof(AlertHistoryRowViewModel.Message), row => row.Message);
 
     private static IPropertyInfo AlertRowProperty(string name, Func<AlertHistoryRowViewModel, string> get) =>
         new ClrPropertyInfo(name, o => get((AlertHistoryRowViewModel)o), null, typeof(string));
@@ -101,7 +100,7 @@ public static class XamlIlHelpers
 /// </summary>
 public static class XamlDynamicSetters
 {
-    public static void q(SolidColorBrush brush, object? value)
+    public static void SetColor(SolidColorBrush brush, object? value)
     {
         if (value is IBinding binding)
             brush.Bind(SolidColorBrush.ColorProperty, binding);

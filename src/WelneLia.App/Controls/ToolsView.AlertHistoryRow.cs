@@ -40,20 +40,20 @@ public partial class ToolsView : UserControl
         };
         grid.Margin = new Thickness(0, 2, 0, 2);
 
-        AddCell(context, grid, 0, XamlIlHelpers.bon(), textBlock =>
+        AddCell(context, grid, 0, XamlIlHelpers.AlertTimeText(), textBlock =>
         {
             textBlock.Classes.Add("muted");
         });
-        AddCell(context, grid, 1, XamlIlHelpers.boq(), null);
+        AddCell(context, grid, 1, XamlIlHelpers.AlertSeverityText(), null);
         // Trimming only takes effect because the 120-pixel column bounds this cell's width.
-        AddCell(context, grid, 2, XamlIlHelpers.bot(), textBlock =>
+        AddCell(context, grid, 2, XamlIlHelpers.AlertSensorName(), textBlock =>
         {
             textBlock.Classes.Add("muted");
             textBlock.TextTrimming = TextTrimming.CharacterEllipsis;
         });
         // Wrapping lets this cell grow taller, so the row height follows the longest text
         // here.
-        AddCell(context, grid, 3, XamlIlHelpers.bow(), textBlock =>
+        AddCell(context, grid, 3, XamlIlHelpers.AlertMessage(), textBlock =>
         {
             textBlock.TextWrapping = TextWrapping.Wrap;
         });
