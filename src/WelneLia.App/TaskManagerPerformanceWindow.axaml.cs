@@ -1,3 +1,5 @@
+using System.ComponentModel;
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Input;
@@ -36,7 +38,7 @@ public partial class TaskManagerPerformanceWindow : Window
         DataContext = MainWindow.TaskManagerPerformanceModel;
     }
 
-    private void OnDataContextPropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
+    private void OnDataContextPropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
     }
 
@@ -54,7 +56,7 @@ public partial class TaskManagerPerformanceWindow : Window
         if (point.X > Math.Min(Bounds.Width, 760) ||
             point.Y < 34 ||
             point.Y > 34 + Bounds.Height ||
-            e.Source is not Avalonia.Visual source ||
+            e.Source is not Visual source ||
             (source.FindAncestorOfType<Button>() is not null ||
              source.FindAncestorOfType<TextBox>() is not null))
         {

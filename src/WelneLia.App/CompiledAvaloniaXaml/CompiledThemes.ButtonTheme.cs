@@ -9,7 +9,6 @@ namespace CompiledAvaloniaXaml
     using Avalonia.Data;
     using Avalonia.Input;
     using Avalonia.Layout;
-    using Avalonia.Markup.Xaml.MarkupExtensions;
     using Avalonia.Markup.Xaml.Templates;
     using Avalonia.Markup.Xaml.XamlIl.Runtime;
     using Avalonia.Media;
@@ -24,11 +23,6 @@ namespace CompiledAvaloniaXaml
             {
                 var nameScope = serviceProvider?.GetService(typeof(INameScope)) as INameScope;
                 nameScope?.Register(name, element);
-            }
-
-            private static object FindStaticResource(IServiceProvider serviceProvider, string key)
-            {
-                return new StaticResourceExtension(key).ProvideValue(serviceProvider);
             }
 
             public static object BuildPlainBorderTemplate(IServiceProvider parent)
@@ -59,17 +53,17 @@ namespace CompiledAvaloniaXaml
                 theme.Add(new Setter()
                 {
                     Property = TemplatedControl.BackgroundProperty,
-                    Value = FindStaticResource(parent, "NeonButtonFaceGradient"),
+                    Value = StaticResource(parent, "NeonButtonFaceGradient"),
                 });
                 theme.Add(new Setter()
                 {
                     Property = TemplatedControl.ForegroundProperty,
-                    Value = FindStaticResource(parent, "PrimaryButtonForegroundBrush"),
+                    Value = StaticResource(parent, "PrimaryButtonForegroundBrush"),
                 });
                 theme.Add(new Setter()
                 {
                     Property = TemplatedControl.BorderBrushProperty,
-                    Value = FindStaticResource(parent, "PrimaryButtonBorderBrush"),
+                    Value = StaticResource(parent, "PrimaryButtonBorderBrush"),
                 });
                 theme.Add(new Setter()
                 {
@@ -121,12 +115,12 @@ namespace CompiledAvaloniaXaml
                 pointerOverStyle.Add(new Setter()
                 {
                     Property = TemplatedControl.BackgroundProperty,
-                    Value = FindStaticResource(parent, "NeonButtonFaceHoverGradient"),
+                    Value = StaticResource(parent, "NeonButtonFaceHoverGradient"),
                 });
                 pointerOverStyle.Add(new Setter()
                 {
                     Property = TemplatedControl.BorderBrushProperty,
-                    Value = FindStaticResource(parent, "NeonAccentBrightBrush"),
+                    Value = StaticResource(parent, "NeonAccentBrightBrush"),
                 });
                 theme.Add(pointerOverStyle);
 
@@ -149,7 +143,7 @@ namespace CompiledAvaloniaXaml
                 pressedStyle.Add(new Setter()
                 {
                     Property = TemplatedControl.BackgroundProperty,
-                    Value = FindStaticResource(parent, "NeonButtonFacePressedGradient"),
+                    Value = StaticResource(parent, "NeonButtonFacePressedGradient"),
                 });
                 theme.Add(pressedStyle);
 
